@@ -1,0 +1,15 @@
+using System.Threading;
+
+namespace PELDEBEX.ServerCluster.Sync.QuickBooks
+{
+    /// <summary>
+    /// Each call creates a new source; the caller owns it and must dispose it.
+    /// </summary>
+    public class CancellationTokenSourceProvider : ICancellationTokenSourceProvider
+    {
+        public CancellationTokenSource GetCancellationTokenSourceTokenSource()
+        {
+            return new CancellationTokenSource();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace PELDEBEX.ServerCluster.Sync.QuickBooks
+{
+	public interface IQuickBooksCacheService
+	{
+		Task Authorize(QuickBooksOnlineConfig config);
+
+		bool CacheAll();
+	}
+}

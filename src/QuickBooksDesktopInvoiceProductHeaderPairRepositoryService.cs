@@ -1,0 +1,26 @@
+using PELDEBEX.ServerCluster.Module;
+using System.Collections.Generic;
+using System.Linq;
+using PELDEBEX.ServerCluster.Sync;
+
+namespace PELDEBEX.ServerCluster.Sync.QuickBooks
+{
+    /// <summary>
+    /// Pair repository for Desktop accounts. It returns only the stored ID pairings tagged
+    /// AccountType.Desktop.
+    /// </summary>
+    public class QuickBooksDesktopInvoiceProductHeaderPairRepositoryService : QuickBooksEntityHeaderPairRepositoryService<QuickBooksInvoiceProductHeaderPair>, IQuickBooksInvoiceProductHeaderPairRepositoryService
+    {
+        public QuickBooksDesktopInvoiceProductHeaderPairRepositoryService(IQuickBooksInvoiceProductHeaderPairDao objectDao) : base(objectDao)
+        {
+        }
+
+        /// <summary>
+        /// Online pairings stored by the same DAO are left out of this list.
+        /// </summary>
+        public override IList<QuickBooksInvoiceProductHeaderPair> LoadAllHeaderPairs()
+        {
+            return LoadAllHeaderPairs(AccountType.Desktop).ToList();
+        }
+    }
+}
