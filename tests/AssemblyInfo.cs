@@ -1,0 +1,2 @@
+// The store path (Access.DatabaseFile) is static, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
