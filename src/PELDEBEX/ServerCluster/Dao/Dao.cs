@@ -1,0 +1,5 @@
+// QuickBooksConfigService.cs imports this namespace but uses no type of it; the declaration only
+// makes the namespace exist.
+namespace PELDEBEX.ServerCluster.Dao
+{
+}

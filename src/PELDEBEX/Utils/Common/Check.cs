@@ -1,0 +1,26 @@
+using System;
+
+namespace PELDEBEX.Utils.Common
+{
+    /// <summary>
+    /// Throws when a condition does not hold.
+    /// </summary>
+    public static class Check
+    {
+        public static void IsTrue(bool condition, string message = null)
+        {
+            if (!condition)
+            {
+                throw new InvalidOperationException(message ?? "Check failed");
+            }
+        }
+
+        /// <summary>
+        /// A null value fails, as does false; any other value passes.
+        /// </summary>
+        public static void IsTrue(object value, string message = null)
+        {
+            IsTrue(value != null && !(value is false), message);
+        }
+    }
+}

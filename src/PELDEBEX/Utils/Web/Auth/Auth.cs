@@ -1,0 +1,5 @@
+// QuickBooksDesktopContactEntityService.cs imports this namespace but uses no type of it; the
+// declaration only makes the namespace exist.
+namespace PELDEBEX.Utils.Web.Auth
+{
+}
