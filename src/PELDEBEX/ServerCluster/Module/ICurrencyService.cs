@@ -1,0 +1,9 @@
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>
+    /// Loads the currencies.
+    /// </summary>
+    public interface ICurrencyService : ILoadAllService<Property.Currency>
+    {
+    }
+}

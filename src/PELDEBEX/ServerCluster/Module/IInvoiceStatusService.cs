@@ -1,0 +1,9 @@
+namespace PELDEBEX.ServerCluster.Module
+{
+    /// <summary>
+    /// Loads the invoice statuses.
+    /// </summary>
+    public interface IInvoiceStatusService : ILoadAllService<InvoiceStatus>
+    {
+    }
+}
