@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
+using Microsoft.Extensions.Logging;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.Utils.Common;
 using Spring.Transaction.Interceptor;
@@ -103,7 +104,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         public QuickBooksCacheTimeConfigService(String configFile)
         {
-            objLock = new Object();
+            objLock = new object();
             this.configFile = configFile;
         }
         #endregion
@@ -206,7 +207,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         readonly private String configFile;
         private IDictionary<String, DateTime> cacheTimeConfig = null;
-        private readonly Object objLock;
+        private readonly object objLock;
         private static readonly Microsoft.Extensions.Logging.ILogger log = AppLogger.CreateLogger(System.Reflection.MethodBase.GetCurrentMethod()?.DeclaringType);
         #endregion
     }

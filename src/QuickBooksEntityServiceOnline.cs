@@ -17,7 +17,7 @@ using PELDEBEX.ServerCluster.Object;
 
 namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {
-	public abstract class QuickBooksEntityServiceOnline<TCacheEntity, TEntity, TDomain, TDomainHeader> where TCacheEntity : QuickBooksCachedEntity<TEntity>, new()
+	public abstract class QuickBooksEntityServiceOnline<TCacheEntity, TEntity, TDomain, TDomainHeader> : IQuickBooksCacheService where TCacheEntity : QuickBooksCachedEntity<TEntity>, new()
 		where TEntity : IntuitEntity, IEntity, new()
 		where TDomain : BaseQuickBooksEntity<TEntity>, new()
 		where TDomainHeader : SyncHeader<string>

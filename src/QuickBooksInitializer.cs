@@ -15,7 +15,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             // Each name is a cached entity type; its table and the matching "Head" table are
             // dropped, and IF EXISTS lets the drop run on a fresh database.
-            IList<string> accountingCachedEntityTables = new List<string> { nameof(QuickBooksCachedCustomer), nameof(QuickBooksCachedInvoice), nameof(QuickBooksCachedEstimate), nameof(QuickBooksCachedInvoicePayment), nameof(QuickBooksCachedPurchase) };
+            IList<string> accountingCachedEntityTables = new List<string> { nameof(QuickBooksCachedContact), nameof(QuickBooksCachedInvoice), nameof(QuickBooksCachedEstimate), nameof(QuickBooksCachedInvoicePayment), nameof(QuickBooksCachedInvoiceProduct) };
             using (Access access = Access.NewAccess("SYNC_QUICKBOOKS"))
             {
                 foreach (string tableName in accountingCachedEntityTables)
@@ -25,9 +25,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 }
             }
 
-            // This list repeats several names from the first one; dropping an already dropped
-            // table is harmless because of IF EXISTS.
-            IList<string> projectCachedEntityTables = new List<string> { nameof(QuickBooksCachedCustomer), nameof(QuickBooksCachedEmployee), nameof(QuickBooksCachedInvoice), nameof(QuickBooksCachedInvoicePayment), nameof(QuickBooksCachedPurchase) };
+            // This list only repeats names from the first one; dropping an already dropped table
+            // is harmless because of IF EXISTS.
+            IList<string> projectCachedEntityTables = new List<string> { nameof(QuickBooksCachedContact), nameof(QuickBooksCachedInvoice), nameof(QuickBooksCachedInvoicePayment) };
             using (Access access = Access.NewAccess("SYNC_QUICKBOOKS"))
             {
                 foreach (string tableName in projectCachedEntityTables)

@@ -1,0 +1,10 @@
+namespace PELDEBEX.ServerCluster.Sync
+{
+    /// <summary>
+    /// How an account syncs.
+    /// </summary>
+    public enum SyncMode
+    {
+        TwoWay
+    }
+}

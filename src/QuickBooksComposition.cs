@@ -1,0 +1,65 @@
+using System.Collections.Specialized;
+using System.IO;
+using Intuit.Ipp.Core;
+using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.Module;
+using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Server.Config;
+using PELDEBEX.ServerCluster.Sync.Impl;
+using PELDEBEX.ServerCluster.Sync.QuickBooks.Auth;
+
+namespace PELDEBEX.ServerCluster.Sync.QuickBooks
+{
+    /// <summary>
+    /// Builds the sync module's object graph with plain constructors from the start program's settings,
+    /// the one place settings are read. Each service below is one shared instance.
+    /// </summary>
+    public class QuickBooksComposition
+    {
+        public QuickBooksComposition(NameValueCollection settings)
+        {
+            Access.DatabaseFile = settings["DatabaseFile"];
+            ServiceContext.LocalStoreRoot = settings["QuickBooksOnlineStoreRoot"];
+            QuickBooksOauth2Broker.TokenUrl = settings["QuickBooksOAuthTokenUrl"];
+            string dataFolder = settings["DataFolder"];
+
+            LocalAppSettingsDao = new LocalAppSettingsDao(settings);
+            TokenService = new QuickBooksOnlineTokenService(new ObjectDao<QuickBooksOnlineToken>());
+            CacheTimeConfigService = new QuickBooksCacheTimeConfigService(Path.Combine(dataFolder, "QuickBooksCacheTime.json"));
+            DataServiceProvider = new QuickBooksDataServiceProvider(LocalAppSettingsDao, TokenService);
+
+            OnlineContactEntityService = new QuickBooksOnlineContactEntityService(DataServiceProvider, CacheTimeConfigService,
+                new QuickBooksCachedContactService(new QuickBooksCachedContactDao()));
+            OnlineRealInvoiceEntityService = new QuickBooksOnlineRealInvoiceEntityService(DataServiceProvider,
+                new QuickBooksCachedInvoiceService(new QuickBooksCachedInvoiceDao()), CacheTimeConfigService);
+            OnlineEstimateEntityService = new QuickBooksOnlineEstimateEntityService(DataServiceProvider,
+                new QuickBooksCachedEstimateService(new QuickBooksCachedEstimateDao()), CacheTimeConfigService);
+            OnlineInvoicePaymentEntityService = new QuickBooksOnlineInvoicePaymentEntityService(DataServiceProvider, CacheTimeConfigService,
+                new QuickBooksCachedInvoicePaymentService(new QuickBooksCachedInvoicePaymentDao()));
+            OnlineInvoiceProductEntityService = new QuickBooksOnlineInvoiceProductEntityService(DataServiceProvider, CacheTimeConfigService,
+                new QuickBooksCachedInvoiceProductService(new QuickBooksCachedInvoiceProductDao()));
+            OnlineInvoiceEntityService = new QuickBooksOnlineInvoiceEntityService(DataServiceProvider,
+                OnlineInvoicePaymentEntityService, OnlineEstimateEntityService, OnlineRealInvoiceEntityService);
+        }
+
+        public ILocalAppSettingsDao LocalAppSettingsDao { get; }
+
+        public IQuickBooksOnlineTokenService TokenService { get; }
+
+        public IQuickBooksCacheTimeConfigService CacheTimeConfigService { get; }
+
+        public IQuickBooksDataServiceProvider DataServiceProvider { get; }
+
+        public QuickBooksOnlineContactEntityService OnlineContactEntityService { get; }
+
+        public QuickBooksOnlineRealInvoiceEntityService OnlineRealInvoiceEntityService { get; }
+
+        public QuickBooksOnlineEstimateEntityService OnlineEstimateEntityService { get; }
+
+        public QuickBooksOnlineInvoicePaymentEntityService OnlineInvoicePaymentEntityService { get; }
+
+        public QuickBooksOnlineInvoiceProductEntityService OnlineInvoiceProductEntityService { get; }
+
+        public QuickBooksOnlineInvoiceEntityService OnlineInvoiceEntityService { get; }
+    }
+}

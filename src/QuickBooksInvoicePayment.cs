@@ -1,0 +1,11 @@
+using Intuit.Ipp.Data;
+
+namespace PELDEBEX.ServerCluster.Sync.QuickBooks
+{
+    /// <summary>
+    /// A QuickBooks payment of an invoice.
+    /// </summary>
+    public class QuickBooksInvoicePayment : BaseQuickBooksEntity<Payment>
+    {
+    }
+}
