@@ -1,6 +1,5 @@
 using Intuit.Ipp.Data;
 using Intuit.Ipp.QueryFilter;
-using PELDEBEX.ServerCluster.Module;
 
 namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {

@@ -10,7 +10,7 @@ using Intuit.Ipp.Core;
 using Intuit.Ipp.Data;
 using Intuit.Ipp.DataService;
 using PELDEBEX.ServerCluster.Database;
-using PELDEBEX.ServerCluster.Module;
+using QuickBooksOnlineToken = PELDEBEX.ServerCluster.Module.QuickBooksOnlineToken;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Sync;
 using PELDEBEX.ServerCluster.Sync.QuickBooks;
@@ -155,7 +155,7 @@ namespace QuickBooksSync.Tests
             Assert.True(_qb.OnlineContactEntityService.TestQuickBooksOnlineSync(token, "key", "secret").Successful);
 
             token.Realm = "404";
-            TestResult result = _qb.OnlineContactEntityService.TestQuickBooksOnlineSync(token, "key", "secret");
+            var result = _qb.OnlineContactEntityService.TestQuickBooksOnlineSync(token, "key", "secret");
             Assert.False(result.Successful);
             Assert.StartsWith("No such company", result.Message);
         }
