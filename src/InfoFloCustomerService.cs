@@ -252,7 +252,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
             if (infoFloCustomer.CustomerType == CustomerType.Company)
             {
-                _infoFloCustomContactService.Delete(infoFloCustomer.Id);
+                _infoFloCustomCompanyService.Delete(infoFloCustomer.Id);
                 _customerTypeCacheService.Remove(infoFloCustomer.Id.ToString());
             }
             else if (infoFloCustomer.CustomerType == CustomerType.Contact)

@@ -58,7 +58,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     EntityType.Project, EntityRelationType.Project)
                     .Select(m => m.LeftId).ToList();
             }
-            else if (customerTypeChangeMessage.OldCustomer.CustomerType == CustomerType.Contact)
+            else if (customerTypeChangeMessage.NewCustomer.CustomerType == CustomerType.Contact)
             {
                 projectIds = entityRelationService.
                     ListAllRelations(EntityType.Company, customerTypeChangeMessage.OldCustomer.Company.Company.Id,

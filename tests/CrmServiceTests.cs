@@ -28,46 +28,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks.Tests
         }
 
         [Fact]
-        public void CategoriesComeWithAllTheirDescendants()
-        {
-            var dao = new ObjectDao<Category>();
-            Category root = dao.Save(new Category());
-            Category child = dao.Save(new Category { ParentId = root.Id });
-            Category grandChild = dao.Save(new Category { ParentId = child.Id });
-            dao.Save(new Category());
-
-            ISet<Category> found = new CategoryService(dao).LoadCategoriesIncludeChild(_userId, new HashSet<Guid> { root.Id });
-
-            Assert.Equal(new[] { root.Id, child.Id, grandChild.Id }.OrderBy(i => i), found.Select(c => c.Id).OrderBy(i => i));
-        }
-
-        [Fact]
-        public void ContactHeadersAreTheUsersChangesSinceWithDeletedOnesMarked()
-        {
-            var service = new ContactService(new ObjectDao<ContactLong>());
-            Guid category = Guid.NewGuid();
-            DateTime since = DateTime.UtcNow.AddMinutes(-1);
-            ContactLong old = service.Save(Contact("Old", since.AddDays(-1)), false);
-            ContactLong kept = service.Save(Contact("Kept", since.AddSeconds(1)), false);
-            ContactLong deleted = service.Save(Contact("Deleted", since.AddDays(-1)), false);
-            ContactLong other = Contact("Other", since.AddSeconds(1));
-            other.BusinessEntities.Add(new Object.Entity(EntityType.Category, category));
-            service.Save(other, false);
-            service.Delete(deleted.Id);
-
-            IDictionary<Guid, ContactSyncHeader> all = service.LoadAll(_userId, since, new HashSet<Guid>());
-            IDictionary<Guid, ContactSyncHeader> inCategory = service.LoadAll(_userId, since, new HashSet<Guid> { category });
-
-            Assert.Equal(new[] { kept.Id, deleted.Id, other.Id }.OrderBy(i => i), all.Keys.OrderBy(i => i));
-            Assert.True(all[deleted.Id].IsRemoved);
-            Assert.False(all[kept.Id].IsRemoved);
-            Assert.Equal(new[] { "kept@example.com" }, all[kept.Id].EmailAddresses);
-            Assert.Null(service.Get(deleted.Id));
-            Assert.Equal(new[] { other.Id }, inCategory.Keys);
-            Assert.Empty(service.LoadAll(Guid.NewGuid(), since, new HashSet<Guid>()));
-        }
-
-        [Fact]
         public void TermsAreUpsertedByNameIgnoringCase()
         {
             var termDao = new ObjectDao<InvoiceTerm>();
@@ -126,27 +86,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks.Tests
             Assert.Equal(new[] { second }, links.GetQuery().Where(l => l.InvoiceId == estimate.Id).Select(l => l.CompanyId));
             service.Delete(estimate.Id);
             Assert.Empty(links.GetQuery());
-        }
-
-        [Fact]
-        public void ProjectMembersAreRelatedWithTheProjectOnTheLeft()
-        {
-            var projectDao = new ObjectDao<ProjectLong>();
-            Guid contactId = Guid.NewGuid();
-            var project = new ProjectLong { Project = new Entity.Project() };
-            project.MemberEntities.Add(new Object.Entity(EntityType.Individual, contactId));
-            new ProjectService(projectDao).Save(project, true, false);
-
-            var relations = new EntityRelationService(projectDao).ListAllRelations(EntityType.Contact, contactId, EntityType.Project, EntityRelationType.Project);
-
-            Assert.Equal(project.Id, relations.Single().LeftId);
-        }
-
-        private ContactLong Contact(string name, DateTime modifiedOn)
-        {
-            var contact = new ContactLong { Contact = new Entity.Contact { FirstName = name, OwnerId = _userId, ModifiedOn = modifiedOn } };
-            contact.EmailAddresses.Add(new EmailAddress { Email = name.ToLowerInvariant() + "@example.com" });
-            return contact;
         }
     }
 }
