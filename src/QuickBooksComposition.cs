@@ -1,6 +1,7 @@
 using System.Collections.Specialized;
 using System.IO;
 using Intuit.Ipp.Core;
+using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
@@ -23,6 +24,29 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             QuickBooksOauth2Broker.TokenUrl = settings["QuickBooksOAuthTokenUrl"];
             string dataFolder = settings["DataFolder"];
 
+            // ---------- CRM services over the store ----------
+            var projectDao = new ObjectDao<ProjectLong>();
+            ContactService = new ContactService(new ObjectDao<ContactLong>());
+            CompanyService = new CompanyService(new ObjectDao<CompanyLong>());
+            ProjectService = new ProjectService(projectDao);
+            EntityRelationService = new EntityRelationService(projectDao);
+            CategoryService = new CategoryService(new ObjectDao<Category>());
+            var invoiceToCompanyDao = new InvoiceToCompanyDao();
+            var invoiceToContactDao = new InvoiceToContactDao();
+            InvoiceBaseService = new InvoiceBaseService(new ObjectDao<Invoice>(), new ObjectDao<Estimate>(), invoiceToCompanyDao, invoiceToContactDao);
+
+            // ---------- customers: one type cache, one category service ----------
+            CustomerTypeCacheService = new CustomerTypeCacheService();
+            QuickBooksContactCategoryService = new QuickBooksContactCategoryService(CategoryService);
+            InfoFloCustomerService = new InfoFloCustomerService(
+                new InfoFloCustomContactService(ContactService, CompanyService, CompanyService, EntityRelationService),
+                new InfoFloCustomCompanyService(CompanyService, CompanyService),
+                CustomerTypeCacheService,
+                new InvoiceCustomerTypeChangeMessageService(InvoiceBaseService, invoiceToCompanyDao, invoiceToContactDao),
+                new ProjectCustomerTypeChangeMessageService(ProjectService, EntityRelationService));
+            InfoFloCustomerSyncHeaderService = new InfoFloCustomerSyncHeaderService(CompanyService, ContactService, CustomerTypeCacheService);
+
+            // ---------- QuickBooks Online: tokens, caches, one instance of each entity service ----------
             LocalAppSettingsDao = new LocalAppSettingsDao(settings);
             TokenService = new QuickBooksOnlineTokenService(new ObjectDao<QuickBooksOnlineToken>());
             CacheTimeConfigService = new QuickBooksCacheTimeConfigService(Path.Combine(dataFolder, "QuickBooksCacheTime.json"));
@@ -41,6 +65,26 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             OnlineInvoiceEntityService = new QuickBooksOnlineInvoiceEntityService(DataServiceProvider,
                 OnlineInvoicePaymentEntityService, OnlineEstimateEntityService, OnlineRealInvoiceEntityService);
         }
+
+        public ContactService ContactService { get; }
+
+        public CompanyService CompanyService { get; }
+
+        public ProjectService ProjectService { get; }
+
+        public EntityRelationService EntityRelationService { get; }
+
+        public CategoryService CategoryService { get; }
+
+        public InvoiceBaseService InvoiceBaseService { get; }
+
+        public CustomerTypeCacheService CustomerTypeCacheService { get; }
+
+        public QuickBooksContactCategoryService QuickBooksContactCategoryService { get; }
+
+        public InfoFloCustomerService InfoFloCustomerService { get; }
+
+        public InfoFloCustomerSyncHeaderService InfoFloCustomerSyncHeaderService { get; }
 
         public ILocalAppSettingsDao LocalAppSettingsDao { get; }
 
