@@ -1,5 +1,4 @@
 using AutoMapper;
-using PELDEBEX.ServerCluster.Project;
 using PELDEBEX.ServerCluster.Sync;
 using PELDEBEX.Utils.Common;
 

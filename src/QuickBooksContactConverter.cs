@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using PELDEBEX.ServerCluster.Client;
-using PELDEBEX.ServerCluster.Common.Core;
 using PELDEBEX.ServerCluster.Entity;
 using PELDEBEX.ServerCluster.Extension;
 using PELDEBEX.ServerCluster.MetaData;

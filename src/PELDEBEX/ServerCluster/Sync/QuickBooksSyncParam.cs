@@ -2,18 +2,20 @@ using System;
 using System.Collections.Generic;
 using PELDEBEX.ServerCluster.Sync.QuickBooks;
 using PELDEBEX.ServerCluster.Common;
+using PELDEBEX.ServerCluster.Module;
 
 
 namespace PELDEBEX.ServerCluster.Sync
 {
     /// <summary>
-    /// Passes one run's two services, start times and field mappings to the engine; SrcFrom is
-    /// local time and DestFrom is UTC.
+    /// One sync step: its sync service, its record kind and how its settings are read from an
+    /// account. SrcFrom is local time and DestFrom is UTC.
     /// </summary>
     public class QuickBooksSyncParam
     {
-        public IQuickBooksSyncService SyncSrc { get; set; }
-        public IInfoFloSyncService SyncDest { get; set; }
+        public ISyncService SyncService { get; set; }
+        public QuickbooksSyncType QuickBooksSyncType { get; set; }
+        public Func<AccountBase, SyncConfig> AccountSyncConfigFunc { get; set; }
 
         public DateTime SrcFrom { get; set; }
         public DateTime DestFrom { get; set; }

@@ -13,7 +13,7 @@ namespace PELDEBEX.ServerCluster.Sync
         {
         }
 
-        public SyncConfig(SyncMode syncMode, AccountSyncConfig accountSyncConfig, IList<Guid> categoryIds = null)
+        public SyncConfig(SyncMode syncMode, AccountSyncConfig accountSyncConfig, AccountSyncCategories accountSyncCategories = null)
         {
             SyncMode = syncMode;
             IsEnabled = accountSyncConfig.IsEnabled;
@@ -23,7 +23,8 @@ namespace PELDEBEX.ServerCluster.Sync
             IsSyncAddFromExternal = accountSyncConfig.IsSyncAddFromExternal;
             IsSyncUpdateFromExternal = accountSyncConfig.IsSyncUpdateFromExternal;
             IsSyncDeleteFromExternal = accountSyncConfig.IsSyncDeleteFromExternal;
-            CategoryIds = categoryIds;
+            CategoryIds = accountSyncCategories?.CategoryIds;
+            DefaultCategoryId = accountSyncCategories?.DefaultCategoryId ?? Guid.Empty;
         }
 
         public SyncMode SyncMode { get; set; }

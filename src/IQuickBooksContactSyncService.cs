@@ -1,0 +1,9 @@
+namespace PELDEBEX.ServerCluster.Sync.QuickBooks
+{
+    /// <summary>
+    /// Syncs server contacts and companies with QuickBooks customers.
+    /// </summary>
+    public interface IQuickBooksContactSyncService : ISyncService
+    {
+    }
+}
