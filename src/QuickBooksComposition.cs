@@ -3,6 +3,7 @@ using System.IO;
 using Intuit.Ipp.Core;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.MetaData;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Server.Config;
@@ -64,6 +65,29 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 new QuickBooksCachedInvoiceProductService(new QuickBooksCachedInvoiceProductDao()));
             OnlineInvoiceEntityService = new QuickBooksOnlineInvoiceEntityService(DataServiceProvider,
                 OnlineInvoicePaymentEntityService, OnlineEstimateEntityService, OnlineRealInvoiceEntityService);
+
+            // ---------- sync steps: accounts, options, mappings, last results ----------
+            AccountService = new AccountService(new ObjectDao<QuickBooksOnlineAccount>(), new ObjectDao<QuickBooksDesktopAccount>(), new ObjectDao<QuickBooksOnlineToken>());
+            MetaService = new MetaService(new ObjectDao<ContactMeta>(), new ObjectDao<CompanyMeta>(), new ObjectDao<ProjectMeta>());
+            var serverSettingDao = new ServerSettingDao();
+            QuickBooksConfigService = new QuickBooksConfigService(Path.Combine(dataFolder, "QuickBooksConfig.json"));
+            QuickBooksCustomerMappingDao = new QuickBooksCustomerMappingDao(Path.Combine(dataFolder, "QuickBooksCustomerMapping.json"));
+            QuickBooksEntitySyncService = new QuickBooksEntitySyncService();
+            QuickBooksSyncParamProvider = new QuickBooksSyncParamProvider();
+            OnlineConfigProvider = new QuickBooksOnlineConfigProvider(LocalAppSettingsDao, Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
+
+            // ---------- customers, QuickBooks Online chain ----------
+            OnlineContactHeaderPairRepositoryService = new QuickBooksOnlineContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            ContactConverter = new QuickBooksContactConverter(MetaService, MetaService, QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory(),
+                CompanyService, QuickBooksConfigService, InfoFloCustomerService, serverSettingDao);
+            var syncInfoFloCustomerService = new QuickBooksSyncInfoFloCustomerService(InfoFloCustomerService, QuickBooksContactCategoryService);
+            var syncInfoFloCustomerHeaderService = new QuickBooksSyncInfoFloCustomerHeaderService(InfoFloCustomerSyncHeaderService,
+                QuickBooksConfigService, QuickBooksContactCategoryService, serverSettingDao);
+            OnlineContactSyncService = new QuickBooksContactSyncService(ContactConverter, syncInfoFloCustomerService,
+                new QuickBooksOnlineCustomerService(ContactConverter, OnlineContactEntityService),
+                new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
+                    new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
+                    new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
         }
 
         public ContactService ContactService { get; }
@@ -105,5 +129,25 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksOnlineInvoiceProductEntityService OnlineInvoiceProductEntityService { get; }
 
         public QuickBooksOnlineInvoiceEntityService OnlineInvoiceEntityService { get; }
+
+        public AccountService AccountService { get; }
+
+        public MetaService MetaService { get; }
+
+        public QuickBooksConfigService QuickBooksConfigService { get; }
+
+        public QuickBooksCustomerMappingDao QuickBooksCustomerMappingDao { get; }
+
+        public QuickBooksEntitySyncService QuickBooksEntitySyncService { get; }
+
+        public QuickBooksSyncParamProvider QuickBooksSyncParamProvider { get; }
+
+        public QuickBooksOnlineConfigProvider OnlineConfigProvider { get; }
+
+        public QuickBooksOnlineContactHeaderPairRepositoryService OnlineContactHeaderPairRepositoryService { get; }
+
+        public QuickBooksContactConverter ContactConverter { get; }
+
+        public QuickBooksContactSyncService OnlineContactSyncService { get; }
     }
 }

@@ -49,7 +49,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 DefaultCategoryId = baseSyncConfig.DefaultCategoryId,
                 ConsumerKey = _localAppSettingsDao.QuickBooksOAuthConsumerKey,
                 ConsumerKeySecret = _localAppSettingsDao.QuickBooksOAuthConsumerSecret,
-                ServicesType = "QuickBooks Online"
+                ServicesType = "QuickBooksOnline"
             };
 
 
