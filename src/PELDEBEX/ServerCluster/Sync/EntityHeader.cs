@@ -1,3 +1,5 @@
+using System;
+
 namespace PELDEBEX.ServerCluster.Sync
 {
     /// <summary>
@@ -16,6 +18,6 @@ namespace PELDEBEX.ServerCluster.Sync
 
         public bool IsRemoved { get; set; }
 
-        public System.DateTime? LastUpdate { get; }
+        public DateTime? LastUpdate { get; }
     }
 }
