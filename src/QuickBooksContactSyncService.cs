@@ -35,9 +35,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         protected override string GetDisplayName(InfoFloCustomer infoFloEntity)
         {
             if (infoFloEntity == null) return "";
-            // Suppliers use the company name; this may return null when the company is missing,
+            // Companies use the company name; this may return null when the company is missing,
             // unlike the other branches, which return an empty string.
-            if (infoFloEntity.CustomerType == CustomerType.供应商)
+            if (infoFloEntity.CustomerType == CustomerType.Company)
             {
                 return infoFloEntity.Company?.Company.CompanyName;
             }
@@ -47,7 +47,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 // single space and one with only a first name gives "Ann ".
                 return infoFloEntity.Contact?.Contact?.FirstName + " " + infoFloEntity.Contact?.Contact?.LastName;
             }
-            // Any customer type other than supplier or customer has no display name.
+            // Any customer type other than company or customer has no display name.
             return "";
         }
 
