@@ -143,6 +143,7 @@ namespace QuickBooksSync.Tests
             Assert.Equal(("Acme", "info@acme.example", "+1 212 5550100", "1 Main St"),
                 (company.Company.CompanyName, company.EmailAddresses.Single().Email, company.PhoneNumbers.Single().FullNumber, company.PostAddresses.Single().Street1));
             Assert.Contains(Progress(), p => p.Message == "Added Customer 'Acme' from QuickBooks");
+            Assert.Equal(_ownerId, contact.Contact.OwnerId);
 
             ann.FamilyName = "Lee-Smith";
             ann = _books.Update(ann);
