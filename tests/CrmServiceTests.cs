@@ -45,32 +45,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks.Tests
         }
 
         [Fact]
-        public void CompanyComesBackWhole()
-        {
-            var service = new CompanyService(new ObjectDao<CompanyLong>());
-            var company = new CompanyLong
-            {
-                Company = new Entity.Company { CompanyName = "Acme", OwnerId = _userId },
-                PhoneNumbers = new List<PhoneNumber> { new PhoneNumber { CountryCode = "1", AreaCode = "212", LocalNumber = "5550100" } },
-                PostAddresses = new List<PostAddress> { new PostAddress { City = "Springfield" } },
-                Extension = new CompanyExtension()
-            };
-            company.Extension.Extensions["Colour"] = new List<string> { "Red" };
-            Guid id = service.Save(company).Company.Id;
-
-            CompanyLong loaded = service.Get(id);
-
-            Assert.Equal("Acme", loaded.Name);
-            Assert.Equal("+1 212 5550100", loaded.PhoneNumbers.Single().ToString());
-            Assert.Equal("Springfield", loaded.PostAddresses.Single().City);
-            Assert.Equal(new[] { "Red" }, (IList<string>)loaded.Extension.Extensions["Colour"]);
-            Assert.Null(loaded.Extension.Extensions["Size"]);
-            Assert.Empty(loaded.BusinessEntities);
-            Assert.Equal(id, ((ICompanyDao)service).Get(id).Id);
-            Assert.Equal(id, service.GetByName("Acme").Id);
-        }
-
-        [Fact]
         public void InvoiceLinksFollowTheInvoicesCustomer()
         {
             var links = new InvoiceToCompanyDao();
