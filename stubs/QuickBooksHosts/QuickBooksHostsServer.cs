@@ -1,6 +1,6 @@
 // Stand-in for the hosts the program talks to over HTTP: the sign-in service's token endpoint
-// (SignInHost) and, as later issues add them, the QuickBooks Desktop agent routes served from a
-// file store under DataFolder. Listens on 127.0.0.1 only.
+// (SignInHost) and the QuickBooks Desktop agent (AgentHost and the route files of each record kind)
+// served from a file store under DataFolder. Listens on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -23,7 +23,13 @@ namespace QuickBooksHosts
             DataFolder = dataFolder;
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             SignInHost.Map(this);
+            Agent = new AgentHost(this);
         }
+
+        /// <summary>
+        /// The QuickBooks Desktop agent's login, token check and record store; each record kind's routes are added on it.
+        /// </summary>
+        public AgentHost Agent { get; }
 
         /// <summary>
         /// The root of the file store the routes serve.
