@@ -3,12 +3,14 @@ using System.IO;
 using Intuit.Ipp.Core;
 using PELDEBEX.ServerCluster.Client;
 using PELDEBEX.ServerCluster.Database;
+using PELDEBEX.ServerCluster.License;
 using PELDEBEX.ServerCluster.MetaData;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Server.Config;
 using PELDEBEX.ServerCluster.Sync.Impl;
 using PELDEBEX.ServerCluster.Sync.QuickBooks.Auth;
+using PELDEBEX.Utils.Common;
 
 namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {
@@ -88,6 +90,15 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
                     new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
+
+            // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
+            LicenseProxy = new LicenseProxy();
+            ProgressService = new QuickBooksSyncProgressService();
+            // TODO(start): QuickBooksOnlineSyncService and QuickBooksDesktopSyncService (with LicenseProxy) replace
+            // the two nulls once their chains are in; until then the monitor idles while no account is stored.
+            Monitor = new QuickBooksSyncMonitor(AccountService, null, null, ProgressService);
+            ControlService = new QuickBooksSyncControlService(ProgressService, Monitor);
+            ControlService.BufferedEvent += (sender, e) => ((IBufferedEventTarget)Monitor).Run();
         }
 
         public ContactService ContactService { get; }
@@ -149,5 +160,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksContactConverter ContactConverter { get; }
 
         public QuickBooksContactSyncService OnlineContactSyncService { get; }
+
+        public ILicenseProxy LicenseProxy { get; }
+
+        public QuickBooksSyncProgressService ProgressService { get; }
+
+        public QuickBooksSyncMonitor Monitor { get; }
+
+        public IQuickBooksSyncControlService ControlService { get; }
     }
 }

@@ -1,0 +1,10 @@
+namespace PELDEBEX.ServerCluster.License
+{
+    /// <summary>
+    /// A licensed feature of the client.
+    /// </summary>
+    public enum ClientFeatureType
+    {
+        QuickBooks
+    }
+}
