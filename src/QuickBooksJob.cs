@@ -1,0 +1,9 @@
+namespace PELDEBEX.ServerCluster.Sync.QuickBooks
+{
+    /// <summary>
+    /// A QuickBooks Desktop job.
+    /// </summary>
+    public class QuickBooksJob : BaseQuickBooksEntity<QuickBooksJobAgent>
+    {
+    }
+}
