@@ -91,6 +91,32 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
 
+            // ---------- invoices and estimates, QuickBooks Desktop/Online ----------
+            InvoiceLookupService = new InvoiceLookupService(new ObjectDao<Tax>(), new ObjectDao<Property.Currency>(), new ObjectDao<InvoiceStatus>(),
+                new ObjectDao<InvoicePaymentMethod>(), new ObjectDao<InvoiceDiscount>(), new ObjectDao<InvoiceTerm>());
+            var httpClientFactory = new HttpClientFactory();
+            DesktopInvoiceEntityService = new QuickBooksDesktopInvoiceEntityService(httpClientFactory);
+            EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
+                new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao), DesktopInvoiceEntityService,
+                new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory), OnlineInvoicePaymentEntityService,
+                new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory), new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao));
+            DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
+            var invoiceConverter = new QuickBooksInvoiceConverter(OnlineContactHeaderPairRepositoryService, DesktopContactHeaderPairRepositoryService,
+                InfoFloCustomerService, CompanyService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService,
+                InvoiceLookupService, InvoiceLookupService, EntityServiceFactory);
+            var syncInfoFloInvoiceService = new QuickBooksSyncInfoFloInvoiceService(InvoiceBaseService);
+            var syncInfoFloInvoiceHeaderService = new QuickBooksSyncInfoFloInvoiceHeaderService(InvoiceBaseService);
+            var invoicePairDao = new QuickBooksInvoiceHeaderPairDao();
+            OnlineInvoiceSyncService = new QuickBooksInvoiceSyncService(invoiceConverter, syncInfoFloInvoiceService,
+                new QuickBooksOnlineSyncInvoiceService(OnlineInvoiceEntityService, OnlineInvoicePaymentEntityService),
+                new QuickBooksInvoiceSyncHeaderService(syncInfoFloInvoiceHeaderService, new QuickBooksOnlineSyncInvoiceHeaderService(OnlineInvoiceEntityService),
+                    new QuickBooksInvoiceSyncHeaderIdPairService(new QuickBooksOnlineInvoiceHeaderPairRepositoryService(invoicePairDao))));
+            DesktopInvoiceSyncService = new QuickBooksInvoiceSyncService(invoiceConverter, syncInfoFloInvoiceService,
+                new QuickBooksDesktopSyncInvoiceService(DesktopInvoiceEntityService),
+                new QuickBooksInvoiceSyncHeaderService(syncInfoFloInvoiceHeaderService, new QuickBooksDesktopSyncInvoiceHeaderService(DesktopInvoiceEntityService),
+                    new QuickBooksInvoiceSyncHeaderIdPairService(new QuickBooksDesktopInvoiceHeaderPairRepositoryService(invoicePairDao))));
+
             // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
             LicenseProxy = new LicenseProxy();
             ProgressService = new QuickBooksSyncProgressService();
@@ -168,5 +194,19 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksSyncMonitor Monitor { get; }
 
         public IQuickBooksSyncControlService ControlService { get; }
+
+        public InvoiceLookupService InvoiceLookupService { get; }
+
+        public QuickBooksDesktopInvoiceEntityService DesktopInvoiceEntityService { get; }
+
+        public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
+
+        public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
+
+        public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
+
+        public QuickBooksInvoiceSyncService OnlineInvoiceSyncService { get; }
+
+        public QuickBooksInvoiceSyncService DesktopInvoiceSyncService { get; }
     }
 }

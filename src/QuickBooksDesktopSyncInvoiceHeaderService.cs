@@ -7,14 +7,13 @@ using PELDEBEX.ServerCluster.Sync.QuickBooks.Auth;
 namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {
     /// <summary>
-    /// Passes sync settings to the desktop invoice entity service; the constructor is protected, so
-    /// only derived classes can create this service.
+    /// Passes sync settings to the desktop invoice entity service.
     /// </summary>
     public class QuickBooksDesktopSyncInvoiceHeaderService : QuickBooksSyncInvoiceHeaderService
     {
         private readonly IQuickBooksDesktopInvoiceEntityService _quickBooksDesktopInvoiceEntityService;
 
-        protected QuickBooksDesktopSyncInvoiceHeaderService(IQuickBooksDesktopInvoiceEntityService quickBooksDesktopInvoiceEntityService)
+        public QuickBooksDesktopSyncInvoiceHeaderService(IQuickBooksDesktopInvoiceEntityService quickBooksDesktopInvoiceEntityService)
             : base(quickBooksDesktopInvoiceEntityService)
         {
             _quickBooksDesktopInvoiceEntityService = quickBooksDesktopInvoiceEntityService;

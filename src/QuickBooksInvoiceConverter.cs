@@ -464,7 +464,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				invoiceBase.LastName = infoFloCustomer.Contact?.Contact.LastName;
 				invoiceBase.CompanyName = null;
 
-				Entity contactCompany = infoFloCustomer.Contact?.BusinessEntities?.FirstOrDefault(m =>
+				Object.Entity contactCompany = infoFloCustomer.Contact?.BusinessEntities?.FirstOrDefault(m =>
 					m.EntityType == EntityType.Company);
 				if (contactCompany != null && contactCompany.Id != Guid.Empty)
 				{

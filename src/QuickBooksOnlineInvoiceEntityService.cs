@@ -348,6 +348,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             // chooses between Save and Update per payment.
             foreach (var item in quickBooksInvoice.Payments)
             {
+                // The converter linked the payment before the new document had an id.
+                item.Line[0].LinkedTxn[0].TxnId = quickBooksInvoice.Entity.Id;
                 var childEntity = new QuickBooksInvoicePayment()
                 {
                     Entity = item
