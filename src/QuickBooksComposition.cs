@@ -91,6 +91,17 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
 
+            // ---------- customers, QuickBooks Desktop chain ----------
+            var httpClientFactory = new HttpClientFactory();
+            DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
+            DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            var desktopContactEntityService = new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao);
+            DesktopContactSyncService = new QuickBooksContactSyncService(ContactConverter, syncInfoFloCustomerService,
+                new QuickBooksDesktopCustomerService(ContactConverter, desktopContactEntityService),
+                new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
+                    new QuickBooksDesktopCustomerHeaderService(desktopContactEntityService, QuickBooksConfigService, serverSettingDao),
+                    new QuickBooksContactSyncHeaderIdPairService(DesktopContactHeaderPairRepositoryService)));
+
             // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
             LicenseProxy = new LicenseProxy();
             ProgressService = new QuickBooksSyncProgressService();
@@ -168,5 +179,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksSyncMonitor Monitor { get; }
 
         public IQuickBooksSyncControlService ControlService { get; }
+
+        public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
+
+        public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
+
+        public QuickBooksContactSyncService DesktopContactSyncService { get; }
     }
 }
