@@ -91,17 +91,25 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
 
+            // ---------- customers, QuickBooks Desktop chain ----------
+            var httpClientFactory = new HttpClientFactory();
+            DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
+            DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            var desktopContactEntityService = new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao);
+            DesktopContactSyncService = new QuickBooksContactSyncService(ContactConverter, syncInfoFloCustomerService,
+                new QuickBooksDesktopCustomerService(ContactConverter, desktopContactEntityService),
+                new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
+                    new QuickBooksDesktopCustomerHeaderService(desktopContactEntityService, QuickBooksConfigService, serverSettingDao),
+                    new QuickBooksContactSyncHeaderIdPairService(DesktopContactHeaderPairRepositoryService)));
+
             // ---------- invoices and estimates, QuickBooks Desktop/Online ----------
             InvoiceLookupService = new InvoiceLookupService(new ObjectDao<Tax>(), new ObjectDao<Property.Currency>(), new ObjectDao<InvoiceStatus>(),
                 new ObjectDao<InvoicePaymentMethod>(), new ObjectDao<InvoiceDiscount>(), new ObjectDao<InvoiceTerm>());
-            var httpClientFactory = new HttpClientFactory();
-            DesktopInvoiceEntityService = new QuickBooksDesktopInvoiceEntityService(httpClientFactory);
+            var desktopInvoiceEntityService = new QuickBooksDesktopInvoiceEntityService(httpClientFactory);
             EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
-                new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao), DesktopInvoiceEntityService,
+                desktopContactEntityService, desktopInvoiceEntityService,
                 new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory), OnlineInvoicePaymentEntityService,
                 new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory), new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao));
-            DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
-            DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
             var invoiceConverter = new QuickBooksInvoiceConverter(OnlineContactHeaderPairRepositoryService, DesktopContactHeaderPairRepositoryService,
                 InfoFloCustomerService, CompanyService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService,
                 InvoiceLookupService, InvoiceLookupService, EntityServiceFactory);
@@ -113,8 +121,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 new QuickBooksInvoiceSyncHeaderService(syncInfoFloInvoiceHeaderService, new QuickBooksOnlineSyncInvoiceHeaderService(OnlineInvoiceEntityService),
                     new QuickBooksInvoiceSyncHeaderIdPairService(new QuickBooksOnlineInvoiceHeaderPairRepositoryService(invoicePairDao))));
             DesktopInvoiceSyncService = new QuickBooksInvoiceSyncService(invoiceConverter, syncInfoFloInvoiceService,
-                new QuickBooksDesktopSyncInvoiceService(DesktopInvoiceEntityService),
-                new QuickBooksInvoiceSyncHeaderService(syncInfoFloInvoiceHeaderService, new QuickBooksDesktopSyncInvoiceHeaderService(DesktopInvoiceEntityService),
+                new QuickBooksDesktopSyncInvoiceService(desktopInvoiceEntityService),
+                new QuickBooksInvoiceSyncHeaderService(syncInfoFloInvoiceHeaderService, new QuickBooksDesktopSyncInvoiceHeaderService(desktopInvoiceEntityService),
                     new QuickBooksInvoiceSyncHeaderIdPairService(new QuickBooksDesktopInvoiceHeaderPairRepositoryService(invoicePairDao))));
 
             // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
@@ -195,15 +203,15 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         public IQuickBooksSyncControlService ControlService { get; }
 
-        public InvoiceLookupService InvoiceLookupService { get; }
-
-        public QuickBooksDesktopInvoiceEntityService DesktopInvoiceEntityService { get; }
-
-        public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
+        public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
 
         public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
 
-        public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
+        public QuickBooksContactSyncService DesktopContactSyncService { get; }
+
+        public InvoiceLookupService InvoiceLookupService { get; }
+
+        public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
 
         public QuickBooksInvoiceSyncService OnlineInvoiceSyncService { get; }
 
