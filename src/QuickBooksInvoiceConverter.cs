@@ -680,9 +680,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 								Tax = infoFloTax,
 							},
 						};
-
-						invoiceBase.Items.Add(infoFloInvoiceItem);
 					}
+
+					invoiceBase.Items.Add(infoFloInvoiceItem);
 				}
 			}
 			else
@@ -1438,9 +1438,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 			if (isTaxed)
 			{
-				// The discount takes the first item's first tax. This throws if that item has no
-				// taxes, even when a later item is taxed.
-				string taxName = invoiceBase.Items[0].Taxes[0].Tax.Name;
+				// The discount line takes the discount item's own tax.
+				string taxName = invoiceItem.Taxes[0].Tax.Name;
 				TaxCode quickBooksTaxCode = _quickBooksTaxCodeList.FirstOrDefault(e => e.Name.EqualsInvariant(taxName));
 				if (quickBooksTaxCode != null)
 				{
@@ -1454,7 +1453,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				{
 					throw new Exception(string.Format(LocalizationMessages.TaxCodeNotFoundFormat, quickBooksInvoice) +
 					                    LocalizationMessages.TaxCodeNotFoundSeparator +
-					                    invoiceBase.Items[0].Taxes[0].Tax.Name);
+					                    invoiceItem.Taxes[0].Tax.Name);
 				}
 			}
 

@@ -6,12 +6,14 @@ using System.Linq;
 using Intuit.Ipp.Core;
 using Intuit.Ipp.Data;
 using Intuit.Ipp.DataService;
+using Newtonsoft.Json.Linq;
 using PELDEBEX.ServerCluster.Model;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
 using PELDEBEX.ServerCluster.Sync;
 using PELDEBEX.ServerCluster.Sync.QuickBooks;
 using PELDEBEX.Utils.Common;
+using QuickBooksHosts;
 using Xunit;
 using Invoice = Intuit.Ipp.Data.Invoice;
 using Estimate = Intuit.Ipp.Data.Estimate;
@@ -35,6 +37,7 @@ namespace QuickBooksSync.Tests
         private readonly Guid _ownerId = Guid.NewGuid();
         private readonly Tax _gst;
         private readonly InvoicePaymentMethod _cash;
+        private DesktopAgent _agent;
 
         public InvoiceSyncTests()
         {
@@ -60,6 +63,7 @@ namespace QuickBooksSync.Tests
 
         public void Dispose()
         {
+            _agent?.Dispose();
             _temp.Dispose();
         }
 
@@ -109,6 +113,34 @@ namespace QuickBooksSync.Tests
             Step(_qb.OnlineInvoiceSyncService, _qb.QuickBooksSyncParamProvider.GetQuickBooksInvoiceSyncParam(_qb.OnlineInvoiceSyncService),
                 _qb.OnlineInvoicePaymentEntityService, _qb.OnlineRealInvoiceEntityService, _qb.OnlineEstimateEntityService);
         }
+
+        /// <summary>
+        /// The customer step, then the invoice step, of the Desktop account as QuickBooksDesktopSyncService
+        /// runs them, against the agent stand-in.
+        /// </summary>
+        private void SyncDesktop()
+        {
+            AccountBase account = _qb.AccountService.LoadAll().Single();
+            ContextHeader.AddHeader(HeaderConstant.SenderAccountIdString, account.OwnerId);
+            _qb.QuickBooksEntitySyncService.Sync(account, _qb.DesktopConfigProvider, _qb.QuickBooksSyncParamProvider.GetQuickBooksContactSyncParam(_qb.DesktopContactSyncService), _progress);
+            _qb.QuickBooksEntitySyncService.Sync(account, _qb.DesktopConfigProvider, _qb.QuickBooksSyncParamProvider.GetQuickBooksInvoiceSyncParam(_qb.DesktopInvoiceSyncService), _progress);
+        }
+
+        /// <summary>
+        /// A Desktop account on the agent, which holds the customer Ann and the tax code GST; gives
+        /// Ann's agent id.
+        /// </summary>
+        private string StartDesktop()
+        {
+            _agent = new DesktopAgent(_temp.File("agent"));
+            _agent.SaveAccount(_ownerId, AccountConfig());
+            DateTime now = DateTime.UtcNow;
+            _agent.Store.Records("Customer", list => { list.Add(JObject.FromObject(new { Id = "C1", FirstName = "Ann", LastName = "Lee", FullName = "Ann Lee", CreatedOn = now, ModifiedOn = now })); return 0; });
+            _agent.Store.Records(InvoiceRoutes.TaxCodes, list => { list.Add(JObject.FromObject(new QuickBooksSaleTaxCodeAgent { Id = "T1", SaleTaxCode = "GST", IsActive = true })); return 0; });
+            return "C1";
+        }
+
+        private JObject AgentInvoice(string id) => _agent.Store.Records(InvoiceRoutes.Invoices, list => list.Single(r => (string)r["Id"] == id));
 
         private IList<AsyncRequestProgress> Progress() => _progress.GetProgressList(0).Item2;
 
@@ -201,15 +233,16 @@ namespace QuickBooksSync.Tests
             Assert.Equal(3m, ServerInvoice(invoice.Id).Items[0].Quantity);
             Assert.DoesNotContain(Progress(), p => p.Message.Contains("failed"));
         }
-        private PELDEBEX.ServerCluster.Module.Invoice SaveServerInvoice(string number, Guid contactId) => (PELDEBEX.ServerCluster.Module.Invoice)_qb.InvoiceBaseService.Save(
+        private static InvoiceItem Item(string name, decimal quantity, decimal price, Tax tax = null) => new InvoiceItem
+        {
+            Name = name, Quantity = quantity, UnitPrice = price, Taxes = tax == null ? null : new List<InvoiceItemTax> { new InvoiceItemTax { Tax = tax } }
+        };
+
+        private PELDEBEX.ServerCluster.Module.Invoice SaveServerInvoice(string number, Guid contactId, params InvoiceItem[] items) => (PELDEBEX.ServerCluster.Module.Invoice)_qb.InvoiceBaseService.Save(
             new PELDEBEX.ServerCluster.Module.Invoice
             {
                 OwnerId = _ownerId, InvoiceNumber = number, ContactId = contactId, Date = new DateTime(2024, 5, 1), DueDate = new DateTime(2024, 5, 31),
-                Items =
-                {
-                    new InvoiceItem { Name = "Widget", Quantity = 2, UnitPrice = 50, Taxes = new List<InvoiceItemTax> { new InvoiceItemTax { Tax = _gst } } },
-                    new InvoiceItem { Name = "Setup", Quantity = 1, UnitPrice = 100 }
-                },
+                Items = items.Length > 0 ? items : new[] { Item("Widget", 2, 50, _gst), Item("Setup", 1, 100) },
                 Discount = new InvoiceDiscount { Type = InvoiceDiscountType.Percentage, Value = 10 },
                 Term = new InvoiceTerm { Name = "Net 30", DueDay = 30 },
                 Payments = { new InvoicePayment { Amount = 50, Date = new DateTime(2024, 5, 3), PaymentMethod = _cash } },
@@ -268,6 +301,68 @@ namespace QuickBooksSync.Tests
             Assert.Empty(new ObjectDao<QuickBooksInvoiceHeaderPair>().GetQuery().Where(p => p.InfoFloId == unlinked.Id && p.ExternalId != null));
             Assert.Equal("S-2", _books.FindById(new Invoice { Id = ExternalId(linked.Id) }).DocNumber);
             Assert.Single(Progress(), p => p.Message.Contains("failed"));
+        }
+        [Fact]
+        public void DesktopInvoiceWithDiscountTermAndPaymentArrives_ChangesFollow()
+        {
+            string ann = StartDesktop();
+            DateTime now = DateTime.UtcNow;
+            var record = JObject.FromObject(new QuickBooksInvoiceAgent
+            {
+                Id = "I1", InvoiceType = PELDEBEX.ServerCluster.Sync.QuickBooks.InvoiceType.Invoice, CreatedOn = now, ModifiedOn = now,
+                Date = new DateTime(2024, 5, 1), ContactId = ann, Name = "Ann Lee", InvoiceNumber = "D-1", TermName = "Net 15", TermDueDay = 15, Total = 200,
+                Line = new List<QuickBooksLineAgent>
+                {
+                    new QuickBooksLineAgent { Id = "1", Name = "Widget", Quantity = 2, Price = 50, TaxCodeName = "GST" },
+                    new QuickBooksLineAgent { Id = "2", Name = "Setup", Quantity = 1, Price = 100 },
+                    new QuickBooksLineAgent { Id = "3", Name = "Discount", Price = -10, LineType = LineType.Discount }
+                },
+                Payments = new List<QuickBooksPaymentAgent> { new QuickBooksPaymentAgent { Id = "P1", PaymentMethodName = "Cash", CustomerId = ann, InvoiceId = "I1", Amount = 50, Date = new DateTime(2024, 5, 3) } }
+            });
+            _agent.Store.Records(InvoiceRoutes.Invoices, list => { list.Add(record); return 0; });
+
+            SyncDesktop();
+
+            InvoiceBase server = ServerInvoice("I1");
+            Assert.Equal(("D-1", "Ann", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId(ann, AccountType.QBD)), (server.InvoiceNumber, server.FirstName, server.ContactId));
+            Assert.Equal(new[] { ("Widget", 2m, 50m, "GST"), ("Setup", 1m, 100m, (string)null), ("Discount", 1m, -10m, null) }, Items(server));
+            Assert.Equal(("Net 15", 15, new DateTime(2024, 5, 16)), (server.Term.Name, server.Term.DueDay, server.DueDate));
+            Assert.Equal((50m, "Cash"), (server.Payments.Single().Amount, server.Payments.Single().PaymentMethod.Name));
+            Assert.Equal((200m, 10m, 200m), (server.SubTotal, server.Tax, server.Total));
+
+            _agent.Store.Records(InvoiceRoutes.Invoices, list => list[0]["Line"][0]["Quantity"] = 3);
+            _agent.Store.Records(InvoiceRoutes.Invoices, list => list[0]["ModifiedOn"] = DateTime.UtcNow);
+            SyncDesktop();
+
+            Assert.Equal(3m, ServerInvoice("I1").Items[0].Quantity);
+            Assert.DoesNotContain(Progress(), p => p.Message.Contains("failed"));
+        }
+
+        [Fact]
+        public void ServerInvoiceIsAddedToQuickBooksDesktopWithLinesTaxDiscountAndPayment_ChangesFollow()
+        {
+            string ann = StartDesktop();
+            SyncDesktop();
+            var invoice = SaveServerInvoice("S-1", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId(ann, AccountType.QBD),
+                Item("Setup", 1, 100), Item("Widget", 2, 50, _gst), Item("Discount", 1, -10, _gst));
+
+            SyncDesktop();
+
+            JObject agent = AgentInvoice(ExternalId(invoice.Id));
+            Assert.Equal(("S-1", ann), ((string)agent["InvoiceNumber"], (string)agent["ContactId"]));
+            Assert.Equal(new[] { ("Setup", 1m, 100m, (string)null, 0), ("Widget", 2m, 50m, "T1", 0), ("Discount", 0m, -10m, "T1", 1) },
+                agent["Line"].Select(l => ((string)l["Name"], (decimal)l["Quantity"], (decimal)l["Price"], (string)l["TaxCodeId"], (int)l["LineType"])));
+            JToken payment = agent["Payments"].Single();
+            Assert.Equal((50m, "Cash", (string)agent["Id"]), ((decimal)payment["Amount"], (string)payment["PaymentMethodName"], (string)payment["InvoiceId"]));
+
+            invoice.Items[0].Quantity = 3;
+            invoice.ModifiedOn = DateTime.UtcNow;
+            _qb.InvoiceBaseService.Update(invoice);
+            SyncDesktop();
+
+            Assert.Equal(3m, (decimal)AgentInvoice(ExternalId(invoice.Id))["Line"][0]["Quantity"]);
+            Assert.Single(AgentInvoice(ExternalId(invoice.Id))["Payments"]);
+            Assert.DoesNotContain(Progress(), p => p.Message.Contains("failed"));
         }
     }
 }
