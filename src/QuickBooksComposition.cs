@@ -91,6 +91,20 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
 
+            // ---------- jobs, QuickBooks Desktop chain (jobs exist only there) ----------
+            DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
+            DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            DesktopJobHeaderPairRepositoryService = new QuickBooksDesktopJobHeaderPairRepositoryService(new QuickBooksJobHeaderPairDao());
+            var desktopJobEntityService = new QuickBooksDesktopJobEntityService(new HttpClientFactory(), serverSettingDao);
+            DesktopJobSyncService = new QuickBooksJobSyncService(
+                new QuickBooksJobConverter(DesktopContactHeaderPairRepositoryService, InfoFloCustomerService, MetaService,
+                    new ProjectTypeService(new ObjectDao<ProjectType>()), QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory()),
+                new QuickBooksSyncInfoFloProjectService(ProjectService),
+                new QuickBooksDesktopSyncJobService(desktopJobEntityService),
+                new QuickBooksProjectSyncHeaderService(new QuickBooksSyncInfoFloProjectHeaderService(ProjectService),
+                    new QuickBooksDesktokSyncJobHeaderService(desktopJobEntityService),
+                    new QuickBooksJobSyncHeaderIdPairService(DesktopJobHeaderPairRepositoryService)));
+
             // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
             LicenseProxy = new LicenseProxy();
             ProgressService = new QuickBooksSyncProgressService();
@@ -168,5 +182,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksSyncMonitor Monitor { get; }
 
         public IQuickBooksSyncControlService ControlService { get; }
+
+        public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
+
+        public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
+
+        public QuickBooksDesktopJobHeaderPairRepositoryService DesktopJobHeaderPairRepositoryService { get; }
+
+        public QuickBooksJobSyncService DesktopJobSyncService { get; }
     }
 }

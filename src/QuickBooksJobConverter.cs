@@ -113,13 +113,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             {
                 projectLong = new ProjectLong
                 {
-                    Project = new Project
+                    Project = new Entity.Project
                     {
                         OwnerId = userId,
                         CreatedOn = quickBooksJob.Timestamp,
                         CreatedBy = userId
                     },
-                    OwnerEntity = new Entity(EntityType.Project, userId)
+                    OwnerEntity = new Object.Entity(EntityType.Project, userId)
                 };
 
             }
@@ -127,11 +127,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             // them directly.
             if (projectLong.BusinessEntities == null)
             {
-                projectLong.BusinessEntities = new List<Entity>();
+                projectLong.BusinessEntities = new List<Object.Entity>();
             }
             if (projectLong.MemberEntities == null)
             {
-                projectLong.MemberEntities = new List<Entity>();
+                projectLong.MemberEntities = new List<Object.Entity>();
             }
             if (projectLong.Extension == null)
             {
@@ -158,7 +158,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 {
                     if(customer.CustomerType == CustomerType.Company)
                     {
-                        var projectCompanyEntity = new Entity(EntityType.Company, customer.Company.Company.Id);
+                        var projectCompanyEntity = new Object.Entity(EntityType.Company, customer.Company.Company.Id);
                         // The check stops repeated syncs from adding the same customer to the
                         // members twice.
                         if (!projectLong.MemberEntities.Contains(projectCompanyEntity))
@@ -167,7 +167,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                         }
                     }
                     else if(customer.CustomerType == CustomerType.Individual){
-                        var projectIndividualEntity = new Entity(EntityType.Individual, customer.Contact.Contact.Id);
+                        var projectIndividualEntity = new Object.Entity(EntityType.Individual, customer.Contact.Contact.Id);
                         if (!projectLong.MemberEntities.Contains(projectIndividualEntity))
                         {
                             projectLong.MemberEntities.Add(projectIndividualEntity);
