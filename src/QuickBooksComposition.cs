@@ -91,11 +91,20 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
 
-            // ---------- jobs, QuickBooks Desktop chain (jobs exist only there) ----------
+            // ---------- customers, QuickBooks Desktop chain ----------
+            var httpClientFactory = new HttpClientFactory();
             DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
             DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            var desktopContactEntityService = new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao);
+            DesktopContactSyncService = new QuickBooksContactSyncService(ContactConverter, syncInfoFloCustomerService,
+                new QuickBooksDesktopCustomerService(ContactConverter, desktopContactEntityService),
+                new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
+                    new QuickBooksDesktopCustomerHeaderService(desktopContactEntityService, QuickBooksConfigService, serverSettingDao),
+                    new QuickBooksContactSyncHeaderIdPairService(DesktopContactHeaderPairRepositoryService)));
+
+            // ---------- jobs, QuickBooks Desktop chain (jobs exist only there) ----------
             DesktopJobHeaderPairRepositoryService = new QuickBooksDesktopJobHeaderPairRepositoryService(new QuickBooksJobHeaderPairDao());
-            var desktopJobEntityService = new QuickBooksDesktopJobEntityService(new HttpClientFactory(), serverSettingDao);
+            var desktopJobEntityService = new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao);
             DesktopJobSyncService = new QuickBooksJobSyncService(
                 new QuickBooksJobConverter(DesktopContactHeaderPairRepositoryService, InfoFloCustomerService, MetaService,
                     new ProjectTypeService(new ObjectDao<ProjectType>()), QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory()),
@@ -186,6 +195,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
 
         public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
+
+        public QuickBooksContactSyncService DesktopContactSyncService { get; }
 
         public QuickBooksDesktopJobHeaderPairRepositoryService DesktopJobHeaderPairRepositoryService { get; }
 
