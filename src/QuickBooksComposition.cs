@@ -102,6 +102,18 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksDesktopCustomerHeaderService(desktopContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(DesktopContactHeaderPairRepositoryService)));
 
+            // ---------- jobs, QuickBooks Desktop chain (jobs exist only there) ----------
+            DesktopJobHeaderPairRepositoryService = new QuickBooksDesktopJobHeaderPairRepositoryService(new QuickBooksJobHeaderPairDao());
+            var desktopJobEntityService = new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao);
+            DesktopJobSyncService = new QuickBooksJobSyncService(
+                new QuickBooksJobConverter(DesktopContactHeaderPairRepositoryService, InfoFloCustomerService, MetaService,
+                    new ProjectTypeService(new ObjectDao<ProjectType>()), QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory()),
+                new QuickBooksSyncInfoFloProjectService(ProjectService),
+                new QuickBooksDesktopSyncJobService(desktopJobEntityService),
+                new QuickBooksProjectSyncHeaderService(new QuickBooksSyncInfoFloProjectHeaderService(ProjectService),
+                    new QuickBooksDesktokSyncJobHeaderService(desktopJobEntityService),
+                    new QuickBooksJobSyncHeaderIdPairService(DesktopJobHeaderPairRepositoryService)));
+
             // ---------- invoices and estimates, QuickBooks Desktop/Online ----------
             InvoiceLookupService = new InvoiceLookupService(new ObjectDao<Tax>(), new ObjectDao<Property.Currency>(), new ObjectDao<InvoiceStatus>(),
                 new ObjectDao<InvoicePaymentMethod>(), new ObjectDao<InvoiceDiscount>(), new ObjectDao<InvoiceTerm>());
@@ -109,7 +121,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
                 desktopContactEntityService, desktopInvoiceEntityService,
                 new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory), OnlineInvoicePaymentEntityService,
-                new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory), new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao));
+                new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory), desktopJobEntityService);
             var invoiceConverter = new QuickBooksInvoiceConverter(OnlineContactHeaderPairRepositoryService, DesktopContactHeaderPairRepositoryService,
                 InfoFloCustomerService, CompanyService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService,
                 InvoiceLookupService, InvoiceLookupService, EntityServiceFactory);
@@ -208,6 +220,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
 
         public QuickBooksContactSyncService DesktopContactSyncService { get; }
+
+        public QuickBooksDesktopJobHeaderPairRepositoryService DesktopJobHeaderPairRepositoryService { get; }
+
+        public QuickBooksJobSyncService DesktopJobSyncService { get; }
 
         public InvoiceLookupService InvoiceLookupService { get; }
 

@@ -25,6 +25,7 @@ namespace QuickBooksHosts
             SignInHost.Map(this);
             Agent = new AgentHost(this);
             CustomerRoutes.Map(this);
+            JobRoutes.Map(this);
             InvoiceRoutes.Map(this);
         }
 
