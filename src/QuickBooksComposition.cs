@@ -115,7 +115,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksJobSyncHeaderIdPairService(DesktopJobHeaderPairRepositoryService)));
 
             // ---------- invoices and estimates, QuickBooks Desktop/Online ----------
-            InvoiceLookupService = new InvoiceLookupService(new ObjectDao<Tax>(), new ObjectDao<Property.Currency>(), new ObjectDao<InvoiceStatus>(),
+            var invoiceLookupService = new InvoiceLookupService(new ObjectDao<Tax>(), new ObjectDao<Property.Currency>(), new ObjectDao<InvoiceStatus>(),
                 new ObjectDao<InvoicePaymentMethod>(), new ObjectDao<InvoiceDiscount>(), new ObjectDao<InvoiceTerm>());
             var desktopInvoiceEntityService = new QuickBooksDesktopInvoiceEntityService(httpClientFactory);
             EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
@@ -123,8 +123,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory), OnlineInvoicePaymentEntityService,
                 new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory), desktopJobEntityService);
             var invoiceConverter = new QuickBooksInvoiceConverter(OnlineContactHeaderPairRepositoryService, DesktopContactHeaderPairRepositoryService,
-                InfoFloCustomerService, CompanyService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService, InvoiceLookupService,
-                InvoiceLookupService, InvoiceLookupService, EntityServiceFactory);
+                InfoFloCustomerService, CompanyService, invoiceLookupService, invoiceLookupService, invoiceLookupService, invoiceLookupService,
+                invoiceLookupService, invoiceLookupService, EntityServiceFactory);
             var syncInfoFloInvoiceService = new QuickBooksSyncInfoFloInvoiceService(InvoiceBaseService);
             var syncInfoFloInvoiceHeaderService = new QuickBooksSyncInfoFloInvoiceHeaderService(InvoiceBaseService);
             var invoicePairDao = new QuickBooksInvoiceHeaderPairDao();
@@ -224,8 +224,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksDesktopJobHeaderPairRepositoryService DesktopJobHeaderPairRepositoryService { get; }
 
         public QuickBooksJobSyncService DesktopJobSyncService { get; }
-
-        public InvoiceLookupService InvoiceLookupService { get; }
 
         public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
 

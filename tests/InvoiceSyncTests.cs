@@ -127,17 +127,15 @@ namespace QuickBooksSync.Tests
         }
 
         /// <summary>
-        /// A Desktop account on the agent, which holds the customer Ann and the tax code GST; gives
-        /// Ann's agent id.
+        /// A Desktop account on the agent, which holds the customer Ann (C1) and the tax code GST.
         /// </summary>
-        private string StartDesktop()
+        private void StartDesktop()
         {
             _agent = new DesktopAgent(_temp.File("agent"));
             _agent.SaveAccount(_ownerId, AccountConfig());
             DateTime now = DateTime.UtcNow;
             _agent.Store.Records("Customer", list => { list.Add(JObject.FromObject(new { Id = "C1", FirstName = "Ann", LastName = "Lee", FullName = "Ann Lee", CreatedOn = now, ModifiedOn = now })); return 0; });
             _agent.Store.Records(InvoiceRoutes.TaxCodes, list => { list.Add(JObject.FromObject(new QuickBooksSaleTaxCodeAgent { Id = "T1", SaleTaxCode = "GST", IsActive = true })); return 0; });
-            return "C1";
         }
 
         private JObject AgentInvoice(string id) => _agent.Store.Records(InvoiceRoutes.Invoices, list => list.Single(r => (string)r["Id"] == id));
@@ -233,6 +231,7 @@ namespace QuickBooksSync.Tests
             Assert.Equal(3m, ServerInvoice(invoice.Id).Items[0].Quantity);
             Assert.DoesNotContain(Progress(), p => p.Message.Contains("failed"));
         }
+
         private static InvoiceItem Item(string name, decimal quantity, decimal price, Tax tax = null) => new InvoiceItem
         {
             Name = name, Quantity = quantity, UnitPrice = price, Taxes = tax == null ? null : new List<InvoiceItemTax> { new InvoiceItemTax { Tax = tax } }
@@ -302,36 +301,36 @@ namespace QuickBooksSync.Tests
             Assert.Equal("S-2", _books.FindById(new Invoice { Id = ExternalId(linked.Id) }).DocNumber);
             Assert.Single(Progress(), p => p.Message.Contains("failed"));
         }
+
         [Fact]
         public void DesktopInvoiceWithDiscountTermAndPaymentArrives_ChangesFollow()
         {
-            string ann = StartDesktop();
+            StartDesktop();
             DateTime now = DateTime.UtcNow;
             var record = JObject.FromObject(new QuickBooksInvoiceAgent
             {
                 Id = "I1", InvoiceType = PELDEBEX.ServerCluster.Sync.QuickBooks.InvoiceType.Invoice, CreatedOn = now, ModifiedOn = now,
-                Date = new DateTime(2024, 5, 1), ContactId = ann, Name = "Ann Lee", InvoiceNumber = "D-1", TermName = "Net 15", TermDueDay = 15, Total = 200,
+                Date = new DateTime(2024, 5, 1), ContactId = "C1", Name = "Ann Lee", InvoiceNumber = "D-1", TermName = "Net 15", TermDueDay = 15, Total = 200,
                 Line = new List<QuickBooksLineAgent>
                 {
                     new QuickBooksLineAgent { Id = "1", Name = "Widget", Quantity = 2, Price = 50, TaxCodeName = "GST" },
                     new QuickBooksLineAgent { Id = "2", Name = "Setup", Quantity = 1, Price = 100 },
                     new QuickBooksLineAgent { Id = "3", Name = "Discount", Price = -10, LineType = LineType.Discount }
                 },
-                Payments = new List<QuickBooksPaymentAgent> { new QuickBooksPaymentAgent { Id = "P1", PaymentMethodName = "Cash", CustomerId = ann, InvoiceId = "I1", Amount = 50, Date = new DateTime(2024, 5, 3) } }
+                Payments = new List<QuickBooksPaymentAgent> { new QuickBooksPaymentAgent { Id = "P1", PaymentMethodName = "Cash", CustomerId = "C1", InvoiceId = "I1", Amount = 50, Date = new DateTime(2024, 5, 3) } }
             });
             _agent.Store.Records(InvoiceRoutes.Invoices, list => { list.Add(record); return 0; });
 
             SyncDesktop();
 
             InvoiceBase server = ServerInvoice("I1");
-            Assert.Equal(("D-1", "Ann", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId(ann, AccountType.QBD)), (server.InvoiceNumber, server.FirstName, server.ContactId));
+            Assert.Equal(("D-1", "Ann", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId("C1", AccountType.QBD)), (server.InvoiceNumber, server.FirstName, server.ContactId));
             Assert.Equal(new[] { ("Widget", 2m, 50m, "GST"), ("Setup", 1m, 100m, (string)null), ("Discount", 1m, -10m, null) }, Items(server));
             Assert.Equal(("Net 15", 15, new DateTime(2024, 5, 16)), (server.Term.Name, server.Term.DueDay, server.DueDate));
             Assert.Equal((50m, "Cash"), (server.Payments.Single().Amount, server.Payments.Single().PaymentMethod.Name));
             Assert.Equal((200m, 10m, 200m), (server.SubTotal, server.Tax, server.Total));
 
-            _agent.Store.Records(InvoiceRoutes.Invoices, list => list[0]["Line"][0]["Quantity"] = 3);
-            _agent.Store.Records(InvoiceRoutes.Invoices, list => list[0]["ModifiedOn"] = DateTime.UtcNow);
+            _agent.Store.Records(InvoiceRoutes.Invoices, list => { list[0]["Line"][0]["Quantity"] = 3; return list[0]["ModifiedOn"] = DateTime.UtcNow; });
             SyncDesktop();
 
             Assert.Equal(3m, ServerInvoice("I1").Items[0].Quantity);
@@ -341,15 +340,15 @@ namespace QuickBooksSync.Tests
         [Fact]
         public void ServerInvoiceIsAddedToQuickBooksDesktopWithLinesTaxDiscountAndPayment_ChangesFollow()
         {
-            string ann = StartDesktop();
+            StartDesktop();
             SyncDesktop();
-            var invoice = SaveServerInvoice("S-1", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId(ann, AccountType.QBD),
+            var invoice = SaveServerInvoice("S-1", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId("C1", AccountType.QBD),
                 Item("Setup", 1, 100), Item("Widget", 2, 50, _gst), Item("Discount", 1, -10, _gst));
 
             SyncDesktop();
 
             JObject agent = AgentInvoice(ExternalId(invoice.Id));
-            Assert.Equal(("S-1", ann), ((string)agent["InvoiceNumber"], (string)agent["ContactId"]));
+            Assert.Equal(("S-1", "C1"), ((string)agent["InvoiceNumber"], (string)agent["ContactId"]));
             Assert.Equal(new[] { ("Setup", 1m, 100m, (string)null, 0), ("Widget", 2m, 50m, "T1", 0), ("Discount", 0m, -10m, "T1", 1) },
                 agent["Line"].Select(l => ((string)l["Name"], (decimal)l["Quantity"], (decimal)l["Price"], (string)l["TaxCodeId"], (int)l["LineType"])));
             JToken payment = agent["Payments"].Single();
