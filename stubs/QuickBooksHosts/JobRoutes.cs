@@ -39,14 +39,23 @@ namespace QuickBooksHosts
         private static (int, object) Add(AgentHost agent, JObject job)
         {
             job["Id"] = Guid.NewGuid().ToString("N");
+            Name(agent, job);
             job["ModifiedOn"] = DateTime.UtcNow;
             agent.Records(Kind, list => { list.Add(job); return 0; });
             return (200, job);
         }
 
+        // A job's full name in QuickBooks is its customer's full name, a colon and the job's name.
+        private static void Name(AgentHost agent, JObject job)
+        {
+            string customer = agent.Records("Customer", list => (string)list.FirstOrDefault(r => (string)r["Id"] == (string)job["CustomerId"])?["FullName"]);
+            job["CustomerFullName"] = customer + ":" + (string)job["JobName"];
+        }
+
         // Replaces the record; its modified time moves strictly forward.
         private static (int, object) Update(AgentHost agent, JObject job)
         {
+            Name(agent, job);
             return agent.Records(Kind, list =>
             {
                 int index = list.FindIndex(r => (string)r["Id"] == (string)job["Id"]);
