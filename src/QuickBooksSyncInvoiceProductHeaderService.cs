@@ -34,12 +34,12 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         }
 
         /// <summary>
-        /// Builds a match key from name and unit price. For example, "Widget" at 5 gives
-        /// "Widget-5". No fixed decimal format is applied here.
+        /// Builds a match key from name and unit price with two decimals, as the server side does.
+        /// For example, "Widget" at 5 gives "Widget-5.00".
         /// </summary>
         public IList<string> GetDistinctions(QuickBooksInvoiceProductSyncHeader externalSyncHeader)
         {
-            return new List<string>() { $"{externalSyncHeader.Name}-{externalSyncHeader.UnitPrice}" };
+            return new List<string>() { $"{externalSyncHeader.Name}-{externalSyncHeader.UnitPrice.ToString("0.00")}" };
         }
     }
 }
