@@ -24,6 +24,7 @@ namespace QuickBooksHosts
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             SignInHost.Map(this);
             Agent = new AgentHost(this);
+            ProductRoutes.Map(this);
         }
 
         /// <summary>
