@@ -78,6 +78,34 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             QuickBooksSyncParamProvider = new QuickBooksSyncParamProvider();
             OnlineConfigProvider = new QuickBooksOnlineConfigProvider(LocalAppSettingsDao, Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
 
+            // ---------- QuickBooks Desktop: one agent client and entity service each; the factory over both editions ----------
+            var httpClientFactory = new HttpClientFactory();
+            DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
+            var desktopInvoiceProductEntityService = new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory);
+            EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
+                new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao), new QuickBooksDesktopInvoiceEntityService(httpClientFactory),
+                desktopInvoiceProductEntityService, OnlineInvoicePaymentEntityService, new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory),
+                new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao));
+
+            // ---------- invoice products, QuickBooks Online/Desktop: one converter and server side, a pair store per edition ----------
+            InvoiceProductService = new InvoiceProductService(new ObjectDao<InvoiceProduct>());
+            var productConverter = new QuickBooksInvoiceProductConverter(EntityServiceFactory);
+            var syncInfoFloProductService = new QuickBooksSyncInfoFloInvoiceProductService(InvoiceProductService);
+            var syncInfoFloProductHeaderService = new QuickBooksSyncInfoFloInvoiceProductHeaderService(InvoiceProductService);
+            var productPairDao = new QuickBooksInvoiceProductHeaderPairDao();
+            OnlineInvoiceProductHeaderPairRepositoryService = new QuickBooksOnlineInvoiceProductHeaderPairRepositoryService(productPairDao);
+            DesktopInvoiceProductHeaderPairRepositoryService = new QuickBooksDesktopInvoiceProductHeaderPairRepositoryService(productPairDao);
+            OnlineInvoiceProductSyncService = new QuickBooksInvoiceProductSyncService(productConverter, syncInfoFloProductService,
+                new QuickBooksOnlineSyncInvoiceProductService(OnlineInvoiceProductEntityService),
+                new QuickBooksInvoiceProductSyncHeaderService(syncInfoFloProductHeaderService,
+                    new QuickBooksOnlineSyncInvoiceProductHeaderService(OnlineInvoiceProductEntityService),
+                    new QuickBooksInvoiceProductSyncHeaderIdPairService(OnlineInvoiceProductHeaderPairRepositoryService)));
+            DesktopInvoiceProductSyncService = new QuickBooksInvoiceProductSyncService(productConverter, syncInfoFloProductService,
+                new QuickBooksDesktopSyncInvoiceProductService(desktopInvoiceProductEntityService),
+                new QuickBooksInvoiceProductSyncHeaderService(syncInfoFloProductHeaderService,
+                    new QuickBooksDesktopSyncInvoiceProductHeaderService(desktopInvoiceProductEntityService),
+                    new QuickBooksInvoiceProductSyncHeaderIdPairService(DesktopInvoiceProductHeaderPairRepositoryService)));
+
             // ---------- customers, QuickBooks Online chain ----------
             OnlineContactHeaderPairRepositoryService = new QuickBooksOnlineContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
             ContactConverter = new QuickBooksContactConverter(MetaService, MetaService, QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory(),
@@ -168,5 +196,19 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksSyncMonitor Monitor { get; }
 
         public IQuickBooksSyncControlService ControlService { get; }
+
+        public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
+
+        public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
+
+        public InvoiceProductService InvoiceProductService { get; }
+
+        public QuickBooksOnlineInvoiceProductHeaderPairRepositoryService OnlineInvoiceProductHeaderPairRepositoryService { get; }
+
+        public QuickBooksDesktopInvoiceProductHeaderPairRepositoryService DesktopInvoiceProductHeaderPairRepositoryService { get; }
+
+        public QuickBooksInvoiceProductSyncService OnlineInvoiceProductSyncService { get; }
+
+        public QuickBooksInvoiceProductSyncService DesktopInvoiceProductSyncService { get; }
     }
 }
