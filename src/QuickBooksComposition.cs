@@ -78,12 +78,34 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             QuickBooksSyncParamProvider = new QuickBooksSyncParamProvider();
             OnlineConfigProvider = new QuickBooksOnlineConfigProvider(LocalAppSettingsDao, Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
 
-            // ---------- QuickBooks Desktop: one agent client and entity service each; the factory over both editions ----------
+            // ---------- customers, QuickBooks Online chain ----------
+            OnlineContactHeaderPairRepositoryService = new QuickBooksOnlineContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            ContactConverter = new QuickBooksContactConverter(MetaService, MetaService, QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory(),
+                CompanyService, QuickBooksConfigService, InfoFloCustomerService, serverSettingDao);
+            var syncInfoFloCustomerService = new QuickBooksSyncInfoFloCustomerService(InfoFloCustomerService, QuickBooksContactCategoryService);
+            var syncInfoFloCustomerHeaderService = new QuickBooksSyncInfoFloCustomerHeaderService(InfoFloCustomerSyncHeaderService,
+                QuickBooksConfigService, QuickBooksContactCategoryService, serverSettingDao);
+            OnlineContactSyncService = new QuickBooksContactSyncService(ContactConverter, syncInfoFloCustomerService,
+                new QuickBooksOnlineCustomerService(ContactConverter, OnlineContactEntityService),
+                new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
+                    new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
+                    new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
+
+            // ---------- customers, QuickBooks Desktop chain ----------
             var httpClientFactory = new HttpClientFactory();
             DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
+            DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
+            var desktopContactEntityService = new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao);
+            DesktopContactSyncService = new QuickBooksContactSyncService(ContactConverter, syncInfoFloCustomerService,
+                new QuickBooksDesktopCustomerService(ContactConverter, desktopContactEntityService),
+                new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
+                    new QuickBooksDesktopCustomerHeaderService(desktopContactEntityService, QuickBooksConfigService, serverSettingDao),
+                    new QuickBooksContactSyncHeaderIdPairService(DesktopContactHeaderPairRepositoryService)));
+
+            // ---------- QuickBooks Desktop: one entity service each (the contact one above); the factory over both editions ----------
             var desktopInvoiceProductEntityService = new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory);
             EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
-                new QuickBooksDesktopContactEntityService(httpClientFactory, serverSettingDao), new QuickBooksDesktopInvoiceEntityService(httpClientFactory),
+                desktopContactEntityService, new QuickBooksDesktopInvoiceEntityService(httpClientFactory),
                 desktopInvoiceProductEntityService, OnlineInvoicePaymentEntityService, new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory),
                 new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao));
 
@@ -105,19 +127,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 new QuickBooksInvoiceProductSyncHeaderService(syncInfoFloProductHeaderService,
                     new QuickBooksDesktopSyncInvoiceProductHeaderService(desktopInvoiceProductEntityService),
                     new QuickBooksInvoiceProductSyncHeaderIdPairService(DesktopInvoiceProductHeaderPairRepositoryService)));
-
-            // ---------- customers, QuickBooks Online chain ----------
-            OnlineContactHeaderPairRepositoryService = new QuickBooksOnlineContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
-            ContactConverter = new QuickBooksContactConverter(MetaService, MetaService, QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory(),
-                CompanyService, QuickBooksConfigService, InfoFloCustomerService, serverSettingDao);
-            var syncInfoFloCustomerService = new QuickBooksSyncInfoFloCustomerService(InfoFloCustomerService, QuickBooksContactCategoryService);
-            var syncInfoFloCustomerHeaderService = new QuickBooksSyncInfoFloCustomerHeaderService(InfoFloCustomerSyncHeaderService,
-                QuickBooksConfigService, QuickBooksContactCategoryService, serverSettingDao);
-            OnlineContactSyncService = new QuickBooksContactSyncService(ContactConverter, syncInfoFloCustomerService,
-                new QuickBooksOnlineCustomerService(ContactConverter, OnlineContactEntityService),
-                new QuickBooksContactSyncHeaderService(syncInfoFloCustomerHeaderService,
-                    new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
-                    new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
 
             // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
             LicenseProxy = new LicenseProxy();
@@ -198,6 +207,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public IQuickBooksSyncControlService ControlService { get; }
 
         public QuickBooksDesktopConfigProvider DesktopConfigProvider { get; }
+
+        public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
+
+        public QuickBooksContactSyncService DesktopContactSyncService { get; }
 
         public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
 
