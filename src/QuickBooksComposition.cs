@@ -102,12 +102,24 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksDesktopCustomerHeaderService(desktopContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(DesktopContactHeaderPairRepositoryService)));
 
-            // ---------- QuickBooks Desktop: one entity service each (the contact one above); the factory over both editions ----------
+            // ---------- jobs, QuickBooks Desktop chain (jobs exist only there) ----------
+            DesktopJobHeaderPairRepositoryService = new QuickBooksDesktopJobHeaderPairRepositoryService(new QuickBooksJobHeaderPairDao());
+            var desktopJobEntityService = new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao);
+            DesktopJobSyncService = new QuickBooksJobSyncService(
+                new QuickBooksJobConverter(DesktopContactHeaderPairRepositoryService, InfoFloCustomerService, MetaService,
+                    new ProjectTypeService(new ObjectDao<ProjectType>()), QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory()),
+                new QuickBooksSyncInfoFloProjectService(ProjectService),
+                new QuickBooksDesktopSyncJobService(desktopJobEntityService),
+                new QuickBooksProjectSyncHeaderService(new QuickBooksSyncInfoFloProjectHeaderService(ProjectService),
+                    new QuickBooksDesktokSyncJobHeaderService(desktopJobEntityService),
+                    new QuickBooksJobSyncHeaderIdPairService(DesktopJobHeaderPairRepositoryService)));
+
+            // ---------- QuickBooks Desktop: one entity service each (contact and job above); the factory over both editions ----------
             var desktopInvoiceProductEntityService = new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory);
             EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
                 desktopContactEntityService, new QuickBooksDesktopInvoiceEntityService(httpClientFactory),
                 desktopInvoiceProductEntityService, OnlineInvoicePaymentEntityService, new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory),
-                new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao));
+                desktopJobEntityService);
 
             // ---------- invoice products, QuickBooks Online/Desktop: one converter and server side, a pair store per edition ----------
             InvoiceProductService = new InvoiceProductService(new ObjectDao<InvoiceProduct>());
@@ -211,6 +223,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksDesktopContactHeaderPairRepositoryService DesktopContactHeaderPairRepositoryService { get; }
 
         public QuickBooksContactSyncService DesktopContactSyncService { get; }
+
+        public QuickBooksDesktopJobHeaderPairRepositoryService DesktopJobHeaderPairRepositoryService { get; }
+
+        public QuickBooksJobSyncService DesktopJobSyncService { get; }
 
         public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
 
