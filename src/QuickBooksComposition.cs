@@ -114,6 +114,32 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksDesktokSyncJobHeaderService(desktopJobEntityService),
                     new QuickBooksJobSyncHeaderIdPairService(DesktopJobHeaderPairRepositoryService)));
 
+            // ---------- QuickBooks Desktop: one entity service each (contact and job above); the factory over both editions ----------
+            var desktopInvoiceProductEntityService = new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory);
+            EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
+                desktopContactEntityService, new QuickBooksDesktopInvoiceEntityService(httpClientFactory),
+                desktopInvoiceProductEntityService, OnlineInvoicePaymentEntityService, new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory),
+                desktopJobEntityService);
+
+            // ---------- invoice products, QuickBooks Online/Desktop: one converter and server side, a pair store per edition ----------
+            InvoiceProductService = new InvoiceProductService(new ObjectDao<InvoiceProduct>());
+            var productConverter = new QuickBooksInvoiceProductConverter(EntityServiceFactory);
+            var syncInfoFloProductService = new QuickBooksSyncInfoFloInvoiceProductService(InvoiceProductService);
+            var syncInfoFloProductHeaderService = new QuickBooksSyncInfoFloInvoiceProductHeaderService(InvoiceProductService);
+            var productPairDao = new QuickBooksInvoiceProductHeaderPairDao();
+            OnlineInvoiceProductHeaderPairRepositoryService = new QuickBooksOnlineInvoiceProductHeaderPairRepositoryService(productPairDao);
+            DesktopInvoiceProductHeaderPairRepositoryService = new QuickBooksDesktopInvoiceProductHeaderPairRepositoryService(productPairDao);
+            OnlineInvoiceProductSyncService = new QuickBooksInvoiceProductSyncService(productConverter, syncInfoFloProductService,
+                new QuickBooksOnlineSyncInvoiceProductService(OnlineInvoiceProductEntityService),
+                new QuickBooksInvoiceProductSyncHeaderService(syncInfoFloProductHeaderService,
+                    new QuickBooksOnlineSyncInvoiceProductHeaderService(OnlineInvoiceProductEntityService),
+                    new QuickBooksInvoiceProductSyncHeaderIdPairService(OnlineInvoiceProductHeaderPairRepositoryService)));
+            DesktopInvoiceProductSyncService = new QuickBooksInvoiceProductSyncService(productConverter, syncInfoFloProductService,
+                new QuickBooksDesktopSyncInvoiceProductService(desktopInvoiceProductEntityService),
+                new QuickBooksInvoiceProductSyncHeaderService(syncInfoFloProductHeaderService,
+                    new QuickBooksDesktopSyncInvoiceProductHeaderService(desktopInvoiceProductEntityService),
+                    new QuickBooksInvoiceProductSyncHeaderIdPairService(DesktopInvoiceProductHeaderPairRepositoryService)));
+
             // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
             LicenseProxy = new LicenseProxy();
             ProgressService = new QuickBooksSyncProgressService();
@@ -201,5 +227,17 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksDesktopJobHeaderPairRepositoryService DesktopJobHeaderPairRepositoryService { get; }
 
         public QuickBooksJobSyncService DesktopJobSyncService { get; }
+
+        public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
+
+        public InvoiceProductService InvoiceProductService { get; }
+
+        public QuickBooksOnlineInvoiceProductHeaderPairRepositoryService OnlineInvoiceProductHeaderPairRepositoryService { get; }
+
+        public QuickBooksDesktopInvoiceProductHeaderPairRepositoryService DesktopInvoiceProductHeaderPairRepositoryService { get; }
+
+        public QuickBooksInvoiceProductSyncService OnlineInvoiceProductSyncService { get; }
+
+        public QuickBooksInvoiceProductSyncService DesktopInvoiceProductSyncService { get; }
     }
 }
