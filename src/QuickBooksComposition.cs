@@ -114,14 +114,36 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksDesktokSyncJobHeaderService(desktopJobEntityService),
                     new QuickBooksJobSyncHeaderIdPairService(DesktopJobHeaderPairRepositoryService)));
 
-            // ---------- invoices and estimates, QuickBooks Desktop/Online ----------
-            var invoiceLookupService = new InvoiceLookupService(new ObjectDao<Tax>(), new ObjectDao<Property.Currency>(), new ObjectDao<InvoiceStatus>(),
-                new ObjectDao<InvoicePaymentMethod>(), new ObjectDao<InvoiceDiscount>(), new ObjectDao<InvoiceTerm>());
+            // ---------- QuickBooks Desktop: one entity service each (contact and job above); the factory over both editions ----------
+            var desktopInvoiceProductEntityService = new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory);
             var desktopInvoiceEntityService = new QuickBooksDesktopInvoiceEntityService(httpClientFactory);
             EntityServiceFactory = new QuickBooksEntityServiceFactory(OnlineContactEntityService, OnlineInvoiceEntityService, OnlineInvoiceProductEntityService,
                 desktopContactEntityService, desktopInvoiceEntityService,
-                new QuickBooksDesktopInvoiceProductEntityService(httpClientFactory), OnlineInvoicePaymentEntityService,
-                new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory), desktopJobEntityService);
+                desktopInvoiceProductEntityService, OnlineInvoicePaymentEntityService, new QuickBooksDesktopInvoicePaymentEntityService(httpClientFactory),
+                desktopJobEntityService);
+
+            // ---------- invoice products, QuickBooks Online/Desktop: one converter and server side, a pair store per edition ----------
+            InvoiceProductService = new InvoiceProductService(new ObjectDao<InvoiceProduct>());
+            var productConverter = new QuickBooksInvoiceProductConverter(EntityServiceFactory);
+            var syncInfoFloProductService = new QuickBooksSyncInfoFloInvoiceProductService(InvoiceProductService);
+            var syncInfoFloProductHeaderService = new QuickBooksSyncInfoFloInvoiceProductHeaderService(InvoiceProductService);
+            var productPairDao = new QuickBooksInvoiceProductHeaderPairDao();
+            OnlineInvoiceProductHeaderPairRepositoryService = new QuickBooksOnlineInvoiceProductHeaderPairRepositoryService(productPairDao);
+            DesktopInvoiceProductHeaderPairRepositoryService = new QuickBooksDesktopInvoiceProductHeaderPairRepositoryService(productPairDao);
+            OnlineInvoiceProductSyncService = new QuickBooksInvoiceProductSyncService(productConverter, syncInfoFloProductService,
+                new QuickBooksOnlineSyncInvoiceProductService(OnlineInvoiceProductEntityService),
+                new QuickBooksInvoiceProductSyncHeaderService(syncInfoFloProductHeaderService,
+                    new QuickBooksOnlineSyncInvoiceProductHeaderService(OnlineInvoiceProductEntityService),
+                    new QuickBooksInvoiceProductSyncHeaderIdPairService(OnlineInvoiceProductHeaderPairRepositoryService)));
+            DesktopInvoiceProductSyncService = new QuickBooksInvoiceProductSyncService(productConverter, syncInfoFloProductService,
+                new QuickBooksDesktopSyncInvoiceProductService(desktopInvoiceProductEntityService),
+                new QuickBooksInvoiceProductSyncHeaderService(syncInfoFloProductHeaderService,
+                    new QuickBooksDesktopSyncInvoiceProductHeaderService(desktopInvoiceProductEntityService),
+                    new QuickBooksInvoiceProductSyncHeaderIdPairService(DesktopInvoiceProductHeaderPairRepositoryService)));
+
+            // ---------- invoices and estimates, QuickBooks Desktop/Online ----------
+            var invoiceLookupService = new InvoiceLookupService(new ObjectDao<Tax>(), new ObjectDao<Property.Currency>(), new ObjectDao<InvoiceStatus>(),
+                new ObjectDao<InvoicePaymentMethod>(), new ObjectDao<InvoiceDiscount>(), new ObjectDao<InvoiceTerm>());
             var invoiceConverter = new QuickBooksInvoiceConverter(OnlineContactHeaderPairRepositoryService, DesktopContactHeaderPairRepositoryService,
                 InfoFloCustomerService, CompanyService, invoiceLookupService, invoiceLookupService, invoiceLookupService, invoiceLookupService,
                 invoiceLookupService, invoiceLookupService, EntityServiceFactory);
@@ -226,6 +248,16 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksJobSyncService DesktopJobSyncService { get; }
 
         public QuickBooksEntityServiceFactory EntityServiceFactory { get; }
+
+        public InvoiceProductService InvoiceProductService { get; }
+
+        public QuickBooksOnlineInvoiceProductHeaderPairRepositoryService OnlineInvoiceProductHeaderPairRepositoryService { get; }
+
+        public QuickBooksDesktopInvoiceProductHeaderPairRepositoryService DesktopInvoiceProductHeaderPairRepositoryService { get; }
+
+        public QuickBooksInvoiceProductSyncService OnlineInvoiceProductSyncService { get; }
+
+        public QuickBooksInvoiceProductSyncService DesktopInvoiceProductSyncService { get; }
 
         public QuickBooksInvoiceSyncService OnlineInvoiceSyncService { get; }
 

@@ -26,6 +26,7 @@ namespace QuickBooksHosts
             Agent = new AgentHost(this);
             CustomerRoutes.Map(this);
             JobRoutes.Map(this);
+            ProductRoutes.Map(this);
             InvoiceRoutes.Map(this);
         }
 
