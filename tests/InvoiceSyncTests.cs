@@ -92,14 +92,14 @@ namespace QuickBooksSync.Tests
         }
 
         /// <summary>
-        /// The customer step, then the invoice step, of the Online account as QuickBooksOnlineSyncService
-        /// runs them (each authorizes and refreshes its caches first).
+        /// The customer and product steps (which link them), then the invoice step, of the Online account
+        /// as QuickBooksOnlineSyncService runs them (each authorizes and refreshes its caches first).
         /// </summary>
-        private void SyncOnline(bool customers = true)
+        private void SyncOnline(bool linking = true)
         {
             AccountBase account = _qb.AccountService.LoadAll().OfType<QuickBooksOnlineAccount>().Single();
             ContextHeader.AddHeader(HeaderConstant.SenderAccountIdString, account.OwnerId);
-            void Step(ISyncService service, QuickBooksSyncParam param, params IQuickBooksCacheService[] caches)
+            void Step(QuickBooksSyncParam param, params IQuickBooksCacheService[] caches)
             {
                 var config = (QuickBooksOnlineConfig)_qb.QuickBooksEntitySyncService.GetSyncConfig(account, _qb.OnlineConfigProvider, param);
                 foreach (IQuickBooksCacheService cache in caches)
@@ -109,13 +109,17 @@ namespace QuickBooksSync.Tests
                 }
                 _qb.QuickBooksEntitySyncService.Sync(account, _qb.OnlineConfigProvider, param, _progress);
             }
-            if (customers) Step(_qb.OnlineContactSyncService, _qb.QuickBooksSyncParamProvider.GetQuickBooksContactSyncParam(_qb.OnlineContactSyncService), _qb.OnlineContactEntityService);
-            Step(_qb.OnlineInvoiceSyncService, _qb.QuickBooksSyncParamProvider.GetQuickBooksInvoiceSyncParam(_qb.OnlineInvoiceSyncService),
+            if (linking)
+            {
+                Step(_qb.QuickBooksSyncParamProvider.GetQuickBooksContactSyncParam(_qb.OnlineContactSyncService), _qb.OnlineContactEntityService);
+                Step(_qb.QuickBooksSyncParamProvider.GetQuickBooksInvoiceProductSyncParam(_qb.OnlineInvoiceProductSyncService), _qb.OnlineInvoiceProductEntityService);
+            }
+            Step(_qb.QuickBooksSyncParamProvider.GetQuickBooksInvoiceSyncParam(_qb.OnlineInvoiceSyncService),
                 _qb.OnlineInvoicePaymentEntityService, _qb.OnlineRealInvoiceEntityService, _qb.OnlineEstimateEntityService);
         }
 
         /// <summary>
-        /// The customer step, then the invoice step, of the Desktop account as QuickBooksDesktopSyncService
+        /// The customer, product and invoice steps of the Desktop account as QuickBooksDesktopSyncService
         /// runs them, against the agent stand-in.
         /// </summary>
         private void SyncDesktop()
@@ -123,11 +127,13 @@ namespace QuickBooksSync.Tests
             AccountBase account = _qb.AccountService.LoadAll().Single();
             ContextHeader.AddHeader(HeaderConstant.SenderAccountIdString, account.OwnerId);
             _qb.QuickBooksEntitySyncService.Sync(account, _qb.DesktopConfigProvider, _qb.QuickBooksSyncParamProvider.GetQuickBooksContactSyncParam(_qb.DesktopContactSyncService), _progress);
+            _qb.QuickBooksEntitySyncService.Sync(account, _qb.DesktopConfigProvider, _qb.QuickBooksSyncParamProvider.GetQuickBooksInvoiceProductSyncParam(_qb.DesktopInvoiceProductSyncService), _progress);
             _qb.QuickBooksEntitySyncService.Sync(account, _qb.DesktopConfigProvider, _qb.QuickBooksSyncParamProvider.GetQuickBooksInvoiceSyncParam(_qb.DesktopInvoiceSyncService), _progress);
         }
 
         /// <summary>
-        /// A Desktop account on the agent, which holds the customer Ann (C1) and the tax code GST.
+        /// A Desktop account on the agent, which holds the customer Ann (C1), the items Widget and Setup
+        /// and the tax code GST.
         /// </summary>
         private void StartDesktop()
         {
@@ -135,6 +141,7 @@ namespace QuickBooksSync.Tests
             _agent.SaveAccount(_ownerId, AccountConfig());
             DateTime now = DateTime.UtcNow;
             _agent.Store.Records("Customer", list => { list.Add(JObject.FromObject(new { Id = "C1", FirstName = "Ann", LastName = "Lee", FullName = "Ann Lee", CreatedOn = now, ModifiedOn = now })); return 0; });
+            _agent.Store.Records("invoice-product", list => { list.Add(JObject.FromObject(new { Id = "W", Name = "Widget", UnitPrice = 50, CreatedOn = now, ModifiedOn = now })); list.Add(JObject.FromObject(new { Id = "S", Name = "Setup", UnitPrice = 100, CreatedOn = now, ModifiedOn = now })); return 0; });
             _agent.Store.Records(InvoiceRoutes.TaxCodes, list => { list.Add(JObject.FromObject(new QuickBooksSaleTaxCodeAgent { Id = "T1", SaleTaxCode = "GST", IsActive = true })); return 0; });
         }
 
@@ -295,7 +302,7 @@ namespace QuickBooksSync.Tests
             var unlinked = SaveServerInvoice("S-1", bob.Id);
             var linked = SaveServerInvoice("S-2", _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QBO));
 
-            SyncOnline(customers: false);
+            SyncOnline(linking: false);
 
             Assert.Empty(new ObjectDao<QuickBooksInvoiceHeaderPair>().GetQuery().Where(p => p.InfoFloId == unlinked.Id && p.ExternalId != null));
             Assert.Equal("S-2", _books.FindById(new Invoice { Id = ExternalId(linked.Id) }).DocNumber);
