@@ -1216,9 +1216,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					{
 						string taxName = invoiceItem.Taxes[0].Tax.Name;
 						quickBooksTaxCode = _quickBooksTaxCodeList.FirstOrDefault(e => e.Name.EqualsInvariant(taxName));
-						// Once any item is taxed, isTaxed stays true for every later item. On
-						// Desktop, this makes a later untaxed item whose tax code cannot be found
-						// throw.
+						// Once any item is taxed, isTaxed stays true for every later item.
 						isTaxed = true;
 					}
 				}
@@ -1286,7 +1284,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 							};
 						}
 					}
-					else if (isTaxed)
+					else if (isTaxed && invoiceItem.Taxes?.Count > 0)
 					{
 						if (quickBooksTaxCode != null)
 						{

@@ -350,13 +350,13 @@ namespace QuickBooksSync.Tests
             StartDesktop();
             SyncDesktop();
             var invoice = SaveServerInvoice("S-1", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId("C1", AccountType.QBD),
-                Item("Setup", 1, 100), Item("Widget", 2, 50, _gst), Item("Discount", 1, -10, _gst));
+                Item("Widget", 2, 50, _gst), Item("Setup", 1, 100), Item("Discount", 1, -10, _gst));
 
             SyncDesktop();
 
             JObject agent = AgentInvoice(ExternalId(invoice.Id));
             Assert.Equal(("S-1", "C1"), ((string)agent["InvoiceNumber"], (string)agent["ContactId"]));
-            Assert.Equal(new[] { ("Setup", 1m, 100m, (string)null, 0), ("Widget", 2m, 50m, "T1", 0), ("Discount", 0m, -10m, "T1", 1) },
+            Assert.Equal(new[] { ("Widget", 2m, 50m, "T1", 0), ("Setup", 1m, 100m, (string)null, 0), ("Discount", 0m, -10m, "T1", 1) },
                 agent["Line"].Select(l => ((string)l["Name"], (decimal)l["Quantity"], (decimal)l["Price"], (string)l["TaxCodeId"], (int)l["LineType"])));
             JToken payment = agent["Payments"].Single();
             Assert.Equal((50m, "Cash", (string)agent["Id"]), ((decimal)payment["Amount"], (string)payment["PaymentMethodName"], (string)payment["InvoiceId"]));
