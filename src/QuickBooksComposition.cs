@@ -162,9 +162,12 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             // ---------- monitor and control: one progress list, written by the monitor, read by the control service ----------
             LicenseProxy = new LicenseProxy();
             ProgressService = new QuickBooksSyncProgressService();
-            // TODO(start): QuickBooksOnlineSyncService and QuickBooksDesktopSyncService (with LicenseProxy) replace
-            // the two nulls once their chains are in; until then the monitor idles while no account is stored.
-            Monitor = new QuickBooksSyncMonitor(AccountService, null, null, ProgressService);
+            OnlineSyncService = new QuickBooksOnlineSyncService(OnlineConfigProvider, OnlineContactSyncService, OnlineInvoiceSyncService,
+                OnlineInvoiceProductSyncService, LicenseProxy, QuickBooksEntitySyncService, QuickBooksSyncParamProvider, OnlineContactEntityService,
+                OnlineRealInvoiceEntityService, OnlineEstimateEntityService, OnlineInvoicePaymentEntityService, OnlineInvoiceProductEntityService);
+            DesktopSyncService = new QuickBooksDesktopSyncService(DesktopConfigProvider, DesktopContactSyncService, DesktopInvoiceSyncService,
+                DesktopInvoiceProductSyncService, DesktopJobSyncService, LicenseProxy, QuickBooksEntitySyncService, QuickBooksSyncParamProvider);
+            Monitor = new QuickBooksSyncMonitor(AccountService, OnlineSyncService, DesktopSyncService, ProgressService);
             ControlService = new QuickBooksSyncControlService(ProgressService, Monitor);
             ControlService.BufferedEvent += (sender, e) => ((IBufferedEventTarget)Monitor).Run();
         }
@@ -262,5 +265,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public QuickBooksInvoiceSyncService OnlineInvoiceSyncService { get; }
 
         public QuickBooksInvoiceSyncService DesktopInvoiceSyncService { get; }
+
+        public QuickBooksOnlineSyncService OnlineSyncService { get; }
+
+        public QuickBooksDesktopSyncService DesktopSyncService { get; }
     }
 }

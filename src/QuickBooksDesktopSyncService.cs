@@ -45,7 +45,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             // Fails construction if AutoMapper cannot be configured, since the sync services map
             // between models.
-            Check.IsTrue(AutomapperConfig.EnsureConfigured());
+            Check.IsTrue(AutomapperConfig.EnsureConfigured() != null);
             _configProvider = configProvider;
             _quickBooksDesktopContactSyncService = quickBooksDesktopContactSyncService;
             _quickBooksDesktopInvoiceSyncService = quickBooksDesktopInvoiceSyncService;

@@ -56,7 +56,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             IQuickBooksCacheService quickBooksInvoicePaymentCacheService,
             IQuickBooksCacheService quickBooksInvoiceProductCacheService)
         {
-            Check.IsTrue(AutomapperConfig.EnsureConfigured());
+            Check.IsTrue(AutomapperConfig.EnsureConfigured() != null);
             _configProvider = configProvider;
             _quickBooksOnlineContactSyncService = quickBooksOnlineContactSyncService;
             _quickBooksOnlineInvoiceSyncService = quickBooksOnlineInvoiceSyncService;

@@ -14,13 +14,5 @@ namespace PELDEBEX.Utils.Common
                 throw new InvalidOperationException(message ?? "Check failed");
             }
         }
-
-        /// <summary>
-        /// A null value fails, as does false; any other value passes.
-        /// </summary>
-        public static void IsTrue(object value, string message = null)
-        {
-            IsTrue(value != null && !(value is false), message);
-        }
     }
 }
