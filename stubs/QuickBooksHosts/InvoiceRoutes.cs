@@ -72,7 +72,7 @@ namespace QuickBooksHosts
 
         /// <summary>
         /// Adds the invoice (a new id and created time) or replaces the stored one of its id; new
-        /// payments get an id, and every payment is applied to this invoice.
+        /// lines and payments get an id, and every payment is applied to this invoice.
         /// </summary>
         private static JObject WriteInvoice(List<JObject> list, JObject invoice, bool add)
         {
@@ -91,6 +91,11 @@ namespace QuickBooksHosts
             }
 
             invoice["ModifiedOn"] = now;
+            foreach (JObject line in (invoice["Line"] as JArray ?? []).Cast<JObject>())
+            {
+                line["Id"] = (string)line["Id"] ?? NewId();
+            }
+
             foreach (JObject payment in (invoice["Payments"] as JArray ?? []).Cast<JObject>())
             {
                 payment["Id"] = (string)payment["Id"] ?? NewId();
