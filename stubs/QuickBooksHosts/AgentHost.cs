@@ -62,6 +62,43 @@ namespace QuickBooksHosts
             }
         }
 
+        public (int, object) Find(string kind, string id)
+        {
+            return Records(kind, list => list.FirstOrDefault(r => (string)r["Id"] == id) is JObject r ? (200, (object)r) : (404, "no record " + id));
+        }
+
+        public (int, object) Remove(string kind, string id)
+        {
+            return Records(kind, list => list.RemoveAll(r => (string)r["Id"] == id) > 0 ? (200, (object)id) : (404, "no record " + id));
+        }
+
+        /// <summary>
+        /// Adds the record with a new id and its created and modified times.
+        /// </summary>
+        public (int, object) Add(string kind, JObject record)
+        {
+            record["Id"] = Guid.NewGuid().ToString("N");
+            record["CreatedOn"] = record["ModifiedOn"] = DateTime.UtcNow;
+            return Records(kind, list => { list.Add(record); return (200, (object)record); });
+        }
+
+        /// <summary>
+        /// Replaces the record of its id; the created time stays and the modified time moves strictly forward.
+        /// </summary>
+        public (int, object) Replace(string kind, JObject record)
+        {
+            return Records(kind, list =>
+            {
+                int index = list.FindIndex(r => (string)r["Id"] == (string)record["Id"]);
+                if (index < 0) return (404, (object)("no record " + record["Id"]));
+                DateTime previous = (DateTime)list[index]["ModifiedOn"], now = DateTime.UtcNow;
+                record["CreatedOn"] = list[index]["CreatedOn"];
+                record["ModifiedOn"] = now > previous ? now : previous.AddMilliseconds(1);
+                list[index] = record;
+                return (200, (object)record);
+            });
+        }
+
         private (int, object) Login(HttpListenerRequest request)
         {
             string accessId = (string)ReadBody(request)["AccessId"];

@@ -19,12 +19,10 @@ namespace QuickBooksHosts
         {
             AgentHost agent = server.Agent;
             agent.MapAuthorized("GET", "/QuickBooksPosClone/CustomerHeaders", (request, _) => Headers(agent, request));
-            agent.MapAuthorized("GET", "/QuickBooksPosClone/Customer/", (_, id) =>
-                agent.Records(Kind, list => list.FirstOrDefault(r => (string)r["Id"] == id) is JObject r ? (200, (object)r) : (404, "no such customer")));
-            agent.MapAuthorized("DELETE", "/QuickBooksPosClone/Customer/", (_, id) =>
-                agent.Records(Kind, list => list.RemoveAll(r => (string)r["Id"] == id) > 0 ? (200, (object)id) : (404, "no such customer")));
-            agent.MapAuthorized("POST", "/QuickBooksPosClone/NewCustomer", (request, _) => Add(agent, (JObject)AgentHost.ReadBody(request)));
-            agent.MapAuthorized("PUT", "/QuickBooksPosClone/NewCustomer", (request, _) => Update(agent, (JObject)AgentHost.ReadBody(request)));
+            agent.MapAuthorized("GET", "/QuickBooksPosClone/Customer/", (_, id) => agent.Find(Kind, id));
+            agent.MapAuthorized("DELETE", "/QuickBooksPosClone/Customer/", (_, id) => agent.Remove(Kind, id));
+            agent.MapAuthorized("POST", "/QuickBooksPosClone/NewCustomer", (request, _) => agent.Add(Kind, (JObject)AgentHost.ReadBody(request)));
+            agent.MapAuthorized("PUT", "/QuickBooksPosClone/NewCustomer", (request, _) => agent.Replace(Kind, (JObject)AgentHost.ReadBody(request)));
         }
 
         // The date comes as the program's current culture writes it; the header shape is QuickBooksContactHeader.
@@ -42,30 +40,6 @@ namespace QuickBooksHosts
                 DisplayName = (string)r["FullName"],
                 MainEmail = (string)r["Email"]
             }).ToList()));
-        }
-
-        private static (int, object) Add(AgentHost agent, JObject customer)
-        {
-            DateTime now = DateTime.UtcNow;
-            customer["Id"] = Guid.NewGuid().ToString("N");
-            customer["CreatedOn"] = customer["ModifiedOn"] = now;
-            agent.Records(Kind, list => { list.Add(customer); return 0; });
-            return (200, customer);
-        }
-
-        // Replaces the record; its modified time moves strictly forward.
-        private static (int, object) Update(AgentHost agent, JObject customer)
-        {
-            return agent.Records(Kind, list =>
-            {
-                int index = list.FindIndex(r => (string)r["Id"] == (string)customer["Id"]);
-                if (index < 0) return (404, (object)"no such customer");
-                DateTime previous = (DateTime)list[index]["ModifiedOn"], now = DateTime.UtcNow;
-                customer["CreatedOn"] = list[index]["CreatedOn"];
-                customer["ModifiedOn"] = now > previous ? now : previous.AddMilliseconds(1);
-                list[index] = customer;
-                return (200, customer);
-            });
         }
     }
 }

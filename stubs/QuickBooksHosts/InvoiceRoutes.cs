@@ -25,7 +25,7 @@ namespace QuickBooksHosts
                 string id = request.QueryString["searchId"];
                 if (id != null)
                 {
-                    return Found(agent.Records(Invoices, list => list.FirstOrDefault(r => (string)r["Id"] == id)), id);
+                    return agent.Find(Invoices, id);
                 }
 
                 // The date comes as the client's culture writes it, without a zone: UTC.
@@ -39,7 +39,7 @@ namespace QuickBooksHosts
             agent.MapAuthorized("PUT", "/INV", (request, _) => (200, agent.Records(Invoices, list => WriteInvoice(list, (JObject)AgentHost.ReadBody(request), false))));
             agent.MapAuthorized("GET", "/TaxCode", (request, _) => (200, agent.Records(TaxCodes, list => list.ToList())));
 
-            agent.MapAuthorized("GET", "/api/payments/", (request, id) => Found(agent.Records(Payments, list => list.FirstOrDefault(r => (string)r["Id"] == id)), id));
+            agent.MapAuthorized("GET", "/api/payments/", (request, id) => agent.Find(Payments, id));
             agent.MapAuthorized("POST", "/api/payments", (request, _) => (200, agent.Records(Payments, list =>
             {
                 JObject payment = (JObject)AgentHost.ReadBody(request);
@@ -57,7 +57,7 @@ namespace QuickBooksHosts
                 payment["Timestamp"] = DateTime.UtcNow;
                 return list[index] = payment;
             }), id));
-            agent.MapAuthorized("DELETE", "/api/payments/", (request, id) => agent.Records(Payments, list => list.RemoveAll(r => (string)r["Id"] == id)) > 0 ? (200, id) : (404, "no record " + id));
+            agent.MapAuthorized("DELETE", "/api/payments/", (request, id) => agent.Remove(Payments, id));
         }
 
         private static (int, object) Found(JObject record, string id)

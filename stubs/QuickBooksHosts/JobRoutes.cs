@@ -18,10 +18,9 @@ namespace QuickBooksHosts
         {
             AgentHost agent = server.Agent;
             agent.MapAuthorized("GET", "/api/jobs/", (_, rest) => Get(agent, Uri.UnescapeDataString(rest)));
-            agent.MapAuthorized("DELETE", "/api/jobs/", (_, id) =>
-                agent.Records(Kind, list => list.RemoveAll(r => (string)r["Id"] == id) > 0 ? (200, (object)id) : (404, "no such job")));
-            agent.MapAuthorized("POST", "/api/jobs", (request, _) => Add(agent, (JObject)AgentHost.ReadBody(request)));
-            agent.MapAuthorized("PUT", "/api/jobs", (request, _) => Update(agent, (JObject)AgentHost.ReadBody(request)));
+            agent.MapAuthorized("DELETE", "/api/jobs/", (_, id) => agent.Remove(Kind, id));
+            agent.MapAuthorized("POST", "/api/jobs", (request, _) => agent.Add(Kind, Name(agent, (JObject)AgentHost.ReadBody(request))));
+            agent.MapAuthorized("PUT", "/api/jobs", (request, _) => agent.Replace(Kind, Name(agent, (JObject)AgentHost.ReadBody(request))));
         }
 
         // GET api/jobs/{date} and GET api/jobs/{id} share the path: the date comes as the program's
@@ -33,38 +32,15 @@ namespace QuickBooksHosts
                 return (200, agent.Records(Kind, list => list.Where(r => (DateTime)r["ModifiedOn"] >= after)
                     .Select(r => new { Id = (string)r["Id"], IsRemoved = false, LastUpdate = (DateTime)r["ModifiedOn"] }).ToList()));
             }
-            return agent.Records(Kind, list => list.FirstOrDefault(r => (string)r["Id"] == rest) is JObject r ? (200, (object)r) : (404, "no such job"));
-        }
-
-        private static (int, object) Add(AgentHost agent, JObject job)
-        {
-            job["Id"] = Guid.NewGuid().ToString("N");
-            Name(agent, job);
-            job["ModifiedOn"] = DateTime.UtcNow;
-            agent.Records(Kind, list => { list.Add(job); return 0; });
-            return (200, job);
+            return agent.Find(Kind, rest);
         }
 
         // A job's full name in QuickBooks is its customer's full name, a colon and the job's name.
-        private static void Name(AgentHost agent, JObject job)
+        private static JObject Name(AgentHost agent, JObject job)
         {
             string customer = agent.Records("Customer", list => (string)list.FirstOrDefault(r => (string)r["Id"] == (string)job["CustomerId"])?["FullName"]);
             job["CustomerFullName"] = customer + ":" + (string)job["JobName"];
-        }
-
-        // Replaces the record; its modified time moves strictly forward.
-        private static (int, object) Update(AgentHost agent, JObject job)
-        {
-            Name(agent, job);
-            return agent.Records(Kind, list =>
-            {
-                int index = list.FindIndex(r => (string)r["Id"] == (string)job["Id"]);
-                if (index < 0) return (404, (object)"no such job");
-                DateTime previous = (DateTime)list[index]["ModifiedOn"], now = DateTime.UtcNow;
-                job["ModifiedOn"] = now > previous ? now : previous.AddMilliseconds(1);
-                list[index] = job;
-                return (200, job);
-            });
+            return job;
         }
     }
 }

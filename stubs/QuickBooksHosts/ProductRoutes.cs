@@ -16,10 +16,8 @@ namespace QuickBooksHosts
         public static void Map(QuickBooksHostsServer server)
         {
             AgentHost agent = server.Agent;
-            agent.MapAuthorized("GET", "/invoice-product/", (_, id) => agent.Records(Kind, list =>
-                list.FirstOrDefault(r => (string)r["Id"] == id) is JObject record ? (200, (object)record) : (404, "no item " + id)));
-            agent.MapAuthorized("DELETE", "/invoice-product/", (_, id) => agent.Records(Kind, list =>
-                list.RemoveAll(r => (string)r["Id"] == id) > 0 ? (200, (object)id) : (404, "no item " + id)));
+            agent.MapAuthorized("GET", "/invoice-product/", (_, id) => agent.Find(Kind, id));
+            agent.MapAuthorized("DELETE", "/invoice-product/", (_, id) => agent.Remove(Kind, id));
             // The client sends the date as the current culture writes it; the bound is inclusive.
             agent.MapAuthorized("GET", "/invoice-product", (request, _) =>
             {
@@ -28,26 +26,8 @@ namespace QuickBooksHosts
                     .Select(r => new { Id = (string)r["Id"], Name = (string)r["Name"], UnitPrice = (decimal)r["UnitPrice"], LastUpdate = (DateTime)r["ModifiedOn"] })
                     .ToList()));
             });
-            agent.MapAuthorized("POST", "/invoice-product", (request, _) =>
-            {
-                var record = (JObject)AgentHost.ReadBody(request);
-                record["Id"] = Guid.NewGuid().ToString("N");
-                record["CreatedOn"] = record["ModifiedOn"] = DateTime.UtcNow;
-                return agent.Records(Kind, list => { list.Add(record); return (200, (object)record); });
-            });
-            agent.MapAuthorized("PUT", "/invoice-product", (request, _) =>
-            {
-                var record = (JObject)AgentHost.ReadBody(request);
-                return agent.Records(Kind, list =>
-                {
-                    int index = list.FindIndex(r => (string)r["Id"] == (string)record["Id"]);
-                    if (index < 0) return (404, (object)("no item " + record["Id"]));
-                    record["CreatedOn"] = list[index]["CreatedOn"];
-                    record["ModifiedOn"] = DateTime.UtcNow;
-                    list[index] = record;
-                    return (200, (object)record);
-                });
-            });
+            agent.MapAuthorized("POST", "/invoice-product", (request, _) => agent.Add(Kind, (JObject)AgentHost.ReadBody(request)));
+            agent.MapAuthorized("PUT", "/invoice-product", (request, _) => agent.Replace(Kind, (JObject)AgentHost.ReadBody(request)));
         }
     }
 }
