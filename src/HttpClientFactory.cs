@@ -40,14 +40,23 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     {
                         var logInObject = new Dictionary<string, string>
                             { { GlobalConstants.YearEndDataServiceIdPropertyName, quickBooksDesktopConfig.QuickBooksDesktopDetails.AccessId } };
-                        // Runs synchronously inside the lock, since an await cannot sit inside a
-                        // lock body.
-                        using (var response = httpClient.PostAsJsonAsync("/YearEndSync/login", logInObject).GetAwaiter().GetResult())
+                        try
                         {
-                            // On a failed login the token stays null, so the next call tries to
-                            // log in again.
-                            response.EnsureSuccessResponse();
-                            _securityToken = response.Content.ReadAsAsync<string>().GetAwaiter().GetResult();
+                            // Runs synchronously inside the lock, since an await cannot sit inside a
+                            // lock body.
+                            using (var response = httpClient.PostAsJsonAsync("/YearEndSync/login", logInObject).GetAwaiter().GetResult())
+                            {
+                                // On a failed login the token stays null, so the next call tries to
+                                // log in again.
+                                response.EnsureSuccessResponse();
+                                _securityToken = response.Content.ReadAsAsync<string>().GetAwaiter().GetResult();
+                            }
+                        }
+                        catch
+                        {
+                            // The caller gets no client on a failed login, so this one is released.
+                            httpClient.Dispose();
+                            throw;
                         }
                     }
                 }

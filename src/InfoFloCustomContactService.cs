@@ -108,6 +108,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 return;
             }
 
+            contactLong.BusinessEntities ??= new List<Object.Entity>();
             if (!contactLong.BusinessEntities.Any(e => e.EntityType == EntityType.Category && e.Id == defaultCategoryId))
             {
                 contactLong.BusinessEntities.Add(new Object.Entity() { Id = defaultCategoryId.Value, EntityType = EntityType.Category });

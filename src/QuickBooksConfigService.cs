@@ -25,6 +25,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// those built with a different file name.
         /// </summary>
         private static QuickBooksConfig _quickBooksConfig;
+        /// <summary>
+        /// Static, as the cache and the file it guards are shared by every instance.
+        /// </summary>
+        private static readonly object Padlock = new object();
         private readonly string _configFile;        
 
         #endregion
@@ -52,7 +56,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 return _quickBooksConfig;
             }
 
-            using (var o = TimedLock.Lock(this))
+            using (var o = TimedLock.Lock(Padlock))
             {
                 if (_quickBooksConfig != null)
                 {
@@ -87,7 +91,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             Disk.SafeCreateDirectory(Path.GetDirectoryName(_configFile));
 
             //Save file
-            using (var o = TimedLock.Lock(this))
+            using (var o = TimedLock.Lock(Padlock))
             {
                 JsonUtils.ToJsonFile(quickBooksConfig, _configFile);
             }

@@ -266,9 +266,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             else
             {
                 // The fallback matches the phone keyword anywhere in the label,
-                // case-insensitively. A null label here would throw, unlike the trimmed exact
-                // match above.
-                findPhone = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.Phone, StringComparison.OrdinalIgnoreCase) > -1);
+                // case-insensitively. A number without a label matches no keyword.
+                findPhone = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.Phone, StringComparison.OrdinalIgnoreCase) > -1);
                 if (findPhone != null)
                 {
                     customer.PrimaryPhone.FreeFormNumber = findPhone.ToString();
@@ -290,7 +289,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             else
             {
-                findAltPhone = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.AltPhone, StringComparison.OrdinalIgnoreCase) > -1);
+                findAltPhone = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.AltPhone, StringComparison.OrdinalIgnoreCase) > -1);
                 if (findAltPhone != null)
                 {
                     customer.AlternatePhone.FreeFormNumber = findAltPhone.ToString();
@@ -310,7 +309,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             else
             {
-                findFax = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.Fax, StringComparison.OrdinalIgnoreCase) > -1);
+                findFax = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.Fax, StringComparison.OrdinalIgnoreCase) > -1);
                 if (findFax != null)
                 {
                     customer.Fax.FreeFormNumber = findFax.ToString();
@@ -333,8 +332,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 }
                 else
                 {
-                    findMobilePhone = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.MobilePhone, StringComparison.OrdinalIgnoreCase) > -1
-                        || p.Label.IndexOf(SyncConstant.PhoneType.CellPhone, StringComparison.OrdinalIgnoreCase) > -1);
+                    findMobilePhone = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.MobilePhone, StringComparison.OrdinalIgnoreCase) > -1
+                        || p.Label?.IndexOf(SyncConstant.PhoneType.CellPhone, StringComparison.OrdinalIgnoreCase) > -1);
                     if (findMobilePhone != null)
                     {
                         customer.Mobile.FreeFormNumber = findMobilePhone.ToString();
@@ -670,7 +669,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             else
             {
-                findPhone = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.Phone, StringComparison.OrdinalIgnoreCase) > -1);
+                findPhone = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.Phone, StringComparison.OrdinalIgnoreCase) > -1);
                 if (findPhone != null)
                 {
                     customer.PrimaryPhone.FreeFormNumber = findPhone.ToString();
@@ -692,7 +691,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             else
             {
-                findAltPhone = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.AltPhone, StringComparison.OrdinalIgnoreCase) > -1);
+                findAltPhone = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.AltPhone, StringComparison.OrdinalIgnoreCase) > -1);
                 if (findAltPhone != null)
                 {
                     customer.AlternatePhone.FreeFormNumber = findAltPhone.ToString();
@@ -712,7 +711,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             else
             {
-                findFax = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.Fax, StringComparison.OrdinalIgnoreCase) > -1);
+                findFax = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.Fax, StringComparison.OrdinalIgnoreCase) > -1);
                 if (findFax != null)
                 {
                     customer.Fax.FreeFormNumber = findFax.ToString();
@@ -735,8 +734,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 }
                 else
                 {
-                    findMobilePhone = phones.FirstOrDefault(p => p.Label.IndexOf(SyncConstant.PhoneType.MobilePhone, StringComparison.OrdinalIgnoreCase) > -1
-                        || p.Label.IndexOf(SyncConstant.PhoneType.CellPhone, StringComparison.OrdinalIgnoreCase) > -1);
+                    findMobilePhone = phones.FirstOrDefault(p => p.Label?.IndexOf(SyncConstant.PhoneType.MobilePhone, StringComparison.OrdinalIgnoreCase) > -1
+                        || p.Label?.IndexOf(SyncConstant.PhoneType.CellPhone, StringComparison.OrdinalIgnoreCase) > -1);
                     if (findMobilePhone != null)
                     {
                         customer.Mobile.FreeFormNumber = findMobilePhone.ToString();
@@ -895,10 +894,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             if (freeFormNumber == null) return null;
             var pnInstance = new Property.PhoneNumber();
             AssignPhoneNumber(ref pnInstance, freeFormNumber, null, false);
-            // SingleOrDefault throws when two stored numbers share the same FullNumber. Both sides
+            // When two stored numbers share the same FullNumber, the first is taken. Both sides
             // go through the same parse before comparison, so only the parsed number matters, not
             // its formatting.
-            return phones.SingleOrDefault(x => StringUtils.EqualsInvariant(x.FullNumber, pnInstance.FullNumber));
+            return phones.FirstOrDefault(x => StringUtils.EqualsInvariant(x.FullNumber, pnInstance.FullNumber));
         }
 
         /// <summary>
@@ -1156,11 +1155,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 if (findPhone != null)
                 {
                     AssignPhoneNumber(ref findPhone, phone, SyncConstant.PhoneType.BusinessLabel, findPhone.IsDefault);
-                    // The default flag is overwritten here, not OR-ed. Once the business-labelled
-                    // entry is refreshed, existDefault reflects only whether that entry is the
-                    // default. A later new number can then be made default even if some other
-                    // existing number already holds the flag.
-                    existDefault = findPhone.IsDefault; 
+                    // The flag is OR-ed, so a default held by another stored number is kept and no
+                    // later new number is made default as well.
+                    existDefault |= findPhone.IsDefault; 
                 }
                 else
                 {
@@ -1201,8 +1198,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 if (findAltPhone != null)
                 {
                     AssignPhoneNumber(ref findAltPhone, altPhone, SyncConstant.PhoneType.HomeLabel, findAltPhone.IsDefault);
-                    // Here, unlike the primary phone, the flag is OR-ed, so an earlier default is
-                    // kept.
+                    // As for the primary phone, the flag is OR-ed, so an earlier default is kept.
                     existDefault |= findAltPhone.IsDefault;
                 }
                 else
@@ -1528,7 +1524,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 if (findPhone != null)
                 {
                     AssignPhoneNumber(ref findPhone, phone, SyncConstant.PhoneType.BusinessLabel, findPhone.IsDefault);
-                    existDefault = findPhone.IsDefault;
+                    existDefault |= findPhone.IsDefault;
                 }
                 else
                 {

@@ -49,21 +49,20 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     return _quickBooksCustomerMappings;
                 }
 
-                // The empty list is assigned before reading so that any exit leaves the cache
-                // non-null.
-                _quickBooksCustomerMappings = new List<QuickBooksCustomerMapping>();
-
+                // The list is read into a local and cached only once complete, so the unlocked
+                // check above never returns a list that is still being read.
                 if (File.Exists(_configFile))
                 {
                     try
                     {
-                        _quickBooksCustomerMappings = JsonUtils.FromJsonFile<IList<QuickBooksCustomerMapping>>(_configFile);
+                        var quickBooksCustomerMappings = JsonUtils.FromJsonFile<IList<QuickBooksCustomerMapping>>(_configFile);
 
-                        if (_quickBooksCustomerMappings == null)
+                        if (quickBooksCustomerMappings == null)
                         {
-                            _quickBooksCustomerMappings = new List<QuickBooksCustomerMapping>();
+                            quickBooksCustomerMappings = new List<QuickBooksCustomerMapping>();
                         }
 
+                        _quickBooksCustomerMappings = quickBooksCustomerMappings;
                         return _quickBooksCustomerMappings;
                     }
                     catch (Exception e)
@@ -72,8 +71,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     }
                 }
 
-                // Reached when the file is missing or failed to parse; a fresh empty list replaces
-                // any partial result.
+                // Reached when the file is missing or failed to parse; an empty list is cached.
                 _quickBooksCustomerMappings = new List<QuickBooksCustomerMapping>();
                 return _quickBooksCustomerMappings;
             }

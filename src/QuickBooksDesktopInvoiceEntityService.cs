@@ -456,7 +456,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 						// The unit price travels in the detail's AnyIntuitObject slot, so it is
 						// read back through its string form. A missing or non-numeric value
 						// becomes zero, and "12.50" parses to 12.50.
-						var unitPrice = (ItemLineDetail)item.AnyIntuitObject;
+						var unitPrice = (SalesItemLineDetail)item.AnyIntuitObject;
 
 						if (unitPrice.AnyIntuitObject == null)
 						{

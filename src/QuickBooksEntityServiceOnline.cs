@@ -236,32 +236,27 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 				try
 				{
-					try
-					{
-						// FindById returns the current version, so Delete is sent with the latest
-						// SyncToken.
-						entityCache = DataService.FindById(entity);
-						DataService.Delete(entityCache);
-					}
-					catch (IdsException)
-					{
-						// IdsException caused by a 404 from the underlying API, meaning the entity was already deleted.
-						// In this case we still want to proceed with deleting the entity from our cache table.
-						var res = await Get(id);
-						// Get reads only the cache, so a row that is missing there makes this call
-						// throw, and nothing is removed.
-						entityCache = res.Entity;
-					}
+					// FindById returns the current version, so Delete is sent with the latest
+					// SyncToken.
+					entityCache = DataService.FindById(entity);
+					DataService.Delete(entityCache);
 				}
-				finally
+				catch (IdsException) when (entityCache == null)
 				{
-					// The cache row is removed only when a remote or cached copy was found, and
-					// this also runs when the remote delete throws something other than
-					// IdsException.
-					if (entityCache != null)
-					{
-						DeleteByEntity(entityCache);
-					}
+					// IdsException from FindById is caused by a 404 from the underlying API, meaning the entity was already deleted.
+					// In this case we still want to proceed with deleting the entity from our cache table.
+					// An error from Delete itself reaches the caller, and the cache row is kept.
+					var res = await Get(id);
+					// Get reads only the cache, so a row that is missing there makes this call
+					// throw, and nothing is removed.
+					entityCache = res.Entity;
+				}
+
+				// The cache row is removed only once the remote delete succeeded or the entity was
+				// found already gone.
+				if (entityCache != null)
+				{
+					DeleteByEntity(entityCache);
 				}
 			});
 		}

@@ -513,7 +513,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				{
 					InvoiceItem infoFloInvoiceItem = new InvoiceItem();
 					// SalesItemline current invoice
-					var detailLine = (ItemLineDetail)invoiceLine.AnyIntuitObject;
+					var detailLine = (SalesItemLineDetail)invoiceLine.AnyIntuitObject;
 					infoFloInvoiceItem.Description = invoiceLine.Description;
 					infoFloInvoiceItem.Quantity = detailLine.Qty;
 					if (detailLine.AnyIntuitObject == null)
@@ -732,9 +732,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 								invoiceTermDueDay = sourceInvoiceTermDueDate;
 							}
 
-							// Cleared before Update, so this invoice's later read, and every other
-							// converter's, does not miss the term that is about to be created.
-							CacheManager.Clear("QuickbooksInvoiceConverter_QuickBooksTermList");
 							UpdateBag<InvoiceTerm> invoiceBaseUpdateBag = new UpdateBag<InvoiceTerm>
 							{
 								new InvoiceTerm
@@ -745,6 +742,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 							};
 							IList<InvoiceTerm> invoiceBaseDefaultUpdate =
 								_invoiceTermService.Update(invoiceBaseUpdateBag);
+							// Cleared after Update, so no read in between can cache the list again
+							// without the new term, and every later read finds it.
+							CacheManager.Clear("QuickbooksInvoiceConverter_QuickBooksTermList");
 							invoiceBase.Term =
 								invoiceBaseDefaultUpdate.SingleOrDefault(e => e.Name.EqualsInvariant(termName));
 						}
@@ -773,7 +773,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 						if (invoiceTerm == null)
 						{
-							CacheManager.Clear("QuickbooksInvoiceConverter_QuickBooksTermList");
 							UpdateBag<InvoiceTerm> invoiceBaseUpdateBag = new UpdateBag<InvoiceTerm>
 							{
 								new InvoiceTerm
@@ -784,6 +783,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 							};
 							IList<InvoiceTerm> invoiceBaseDefaultUpdate =
 								_invoiceTermService.Update(invoiceBaseUpdateBag);
+							CacheManager.Clear("QuickbooksInvoiceConverter_QuickBooksTermList");
 							invoiceBase.Term =
 								invoiceBaseDefaultUpdate.SingleOrDefault(e => e.Name.EqualsInvariant(termName));
 						}
@@ -1434,9 +1434,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				}
 			};
 
-			if (isTaxed)
+			if (isTaxed && invoiceItem.Taxes?.Count > 0)
 			{
-				// The discount line takes the discount item's own tax.
+				// The discount line takes the discount item's own tax; an untaxed discount item is
+				// sent without a tax code.
 				string taxName = invoiceItem.Taxes[0].Tax.Name;
 				TaxCode quickBooksTaxCode = _quickBooksTaxCodeList.FirstOrDefault(e => e.Name.EqualsInvariant(taxName));
 				if (quickBooksTaxCode != null)
@@ -1498,10 +1499,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				return invoiceBase.Discount.Value;
 			}
 
-			// The percent is applied to Total rather than SubTotal, e.g. 10 percent of a Total of
-			// 250 gives 10 / 100 * 250 = 25. This differs from GetDiscountPercent, which divides
-			// by SubTotal.
-			decimal total = invoiceBase.Total;
+			// The percent is applied to SubTotal, as GetDiscountPercent divides by it, e.g. 10
+			// percent of a SubTotal of 250 gives 10 / 100 * 250 = 25.
+			decimal total = invoiceBase.SubTotal;
 			return invoiceBase.Discount.Value / 100 * total;
 		}
 

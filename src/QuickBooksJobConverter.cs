@@ -304,8 +304,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             var jobAgent = quickBooksJob.Entity;
 
-            var individualEntities = projectLong.MemberEntities.Where(e => e.EntityType == EntityType.Individual).ToList();
-            var companyEntities = projectLong.MemberEntities.Where(e => e.EntityType == EntityType.Company).ToList();
+            // A project without a member list has no members, as on the inbound path.
+            var memberEntities = projectLong.MemberEntities ?? new List<Object.Entity>();
+            var individualEntities = memberEntities.Where(e => e.EntityType == EntityType.Individual).ToList();
+            var companyEntities = memberEntities.Where(e => e.EntityType == EntityType.Company).ToList();
 
             // A customer already on the job is kept only if it still links to a record that is
             // among the project's members; otherwise it is cleared and chosen again.

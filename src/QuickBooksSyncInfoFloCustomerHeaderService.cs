@@ -117,39 +117,40 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// <returns></returns>
         public IList<string> GetDistinctions(InfoFloCustomerSyncHeader infoFloSyncHeader)
         {
-            // With the connect-character flag off, no keys are returned, so no record can be
-            // matched by email or name.
-            if (_isDistinctConnectCharacter)
+            if (infoFloSyncHeader.CustomerType == CustomerType.Contact)
             {
-                if (infoFloSyncHeader.CustomerType == CustomerType.Contact)
+                IList<string> list = new List<string>();
+                foreach (var email in infoFloSyncHeader.ContactSyncHeader.EmailAddresses)
                 {
-                    IList<string> list = new List<string>();
-                    foreach (var email in infoFloSyncHeader.ContactSyncHeader.EmailAddresses)
-                    {
-                        list.Add(email);
-                    }
-
-                    // The flag read from DistinctionCustomerOnCompany is passed to the name
-                    // builder, so the same contact can give a different name key depending on that
-                    // setting.
-                    var name = NameUtils.GetFullName(infoFloSyncHeader.ContactSyncHeader.FirstName,
-                        infoFloSyncHeader.ContactSyncHeader.MiddleName, infoFloSyncHeader.ContactSyncHeader.LastName,
-                        _isCompanyDistinctionCustomer);
-                    // A blank name is left out, so a contact with no emails and no name gives an
-                    // empty list.
-                    if (!string.IsNullOrWhiteSpace(name))
-                    {
-                        list.Add(name);
-                    }
-
-                    return list;
+                    list.Add(email);
                 }
-                if (infoFloSyncHeader.CustomerType == CustomerType.Company)
+
+                // The flag read from DistinctionCustomerOnCompany is passed to the name
+                // builder, so the same contact can give a different name key depending on that
+                // setting.
+                var name = NameUtils.GetFullName(infoFloSyncHeader.ContactSyncHeader.FirstName,
+                    infoFloSyncHeader.ContactSyncHeader.MiddleName, infoFloSyncHeader.ContactSyncHeader.LastName,
+                    _isCompanyDistinctionCustomer);
+                // With the connect-character setting off, the name parts are joined with no space.
+                if (!_isDistinctConnectCharacter)
                 {
-                    // A company's only key is its name, even when that name is null or blank.
-                    return new List<string>{infoFloSyncHeader.CompanySyncHeader.Name};
+                    name = _isCompanyDistinctionCustomer
+                        ? infoFloSyncHeader.ContactSyncHeader.LastName + infoFloSyncHeader.ContactSyncHeader.FirstName
+                        : infoFloSyncHeader.ContactSyncHeader.FirstName + infoFloSyncHeader.ContactSyncHeader.LastName;
                 }
-                return new List<string>();
+                // A blank name is left out, so a contact with no emails and no name gives an
+                // empty list.
+                if (!string.IsNullOrWhiteSpace(name))
+                {
+                    list.Add(name);
+                }
+
+                return list;
+            }
+            if (infoFloSyncHeader.CustomerType == CustomerType.Company)
+            {
+                // A company's only key is its name, even when that name is null or blank.
+                return new List<string>{infoFloSyncHeader.CompanySyncHeader.Name};
             }
             return new List<string>();
         }

@@ -13,6 +13,7 @@ using PELDEBEX.ServerCluster.MetaData;
 using PELDEBEX.ServerCluster.Model;
 using PELDEBEX.ServerCluster.Module;
 using PELDEBEX.ServerCluster.Object;
+using PELDEBEX.ServerCluster.Server.Config;
 using PELDEBEX.ServerCluster.Sync;
 using PELDEBEX.ServerCluster.Sync.QuickBooks;
 using PELDEBEX.Utils.Common;
@@ -145,6 +146,12 @@ namespace QuickBooksSync.Tests
             Assert.Contains(Progress(), p => p.Message == "Added Customer 'Acme' from QuickBooks");
             Assert.Equal(_ownerId, contact.Contact.OwnerId);
 
+            // The server holds the number twice under other labels: the first is taken for QuickBooks' primary phone.
+            PELDEBEX.ServerCluster.Property.PhoneNumber number = contact.PhoneNumbers.Single();
+            number.Label = "Work";
+            contact.PhoneNumbers.Add(new PELDEBEX.ServerCluster.Property.PhoneNumber { Label = "Other", CountryCode = number.CountryCode, AreaCode = number.AreaCode, LocalNumber = number.LocalNumber });
+            contact.Contact.ModifiedOn = DateTime.UtcNow;
+            _qb.ContactService.Update(contact);
             ann.FamilyName = "Lee-Smith";
             ann = _books.Update(ann);
             acme.CompanyName = "Acme Ltd";
@@ -164,14 +171,19 @@ namespace QuickBooksSync.Tests
         [Fact]
         public void ServerContactAndCompanyAreAddedToQuickBooks_ChangesFollow()
         {
-            ContactLong bob = SaveContact("Bob", "Stone", "bob@example.com");
-            CompanyLong globex = _qb.CompanyService.Save(new CompanyLong { Company = new PELDEBEX.ServerCluster.Entity.Company { CompanyName = "Globex", OwnerId = _ownerId } });
+            // A number without a label is sent as the primary phone.
+            var unlabelled = new PELDEBEX.ServerCluster.Property.PhoneNumber { LocalNumber = "5550100" };
+            ContactLong bob = SaveContact("Bob", "Stone", "bob@example.com", c => c.PhoneNumbers.Add(unlabelled));
+            var globexLong = new CompanyLong { Company = new PELDEBEX.ServerCluster.Entity.Company { CompanyName = "Globex", OwnerId = _ownerId } };
+            globexLong.PhoneNumbers.Add(unlabelled);
+            CompanyLong globex = _qb.CompanyService.Save(globexLong);
 
             Sync();
 
             Customer person = BooksCustomer(bob.Id);
             Assert.Equal(("Bob", "Stone", "Bob Stone", "bob@example.com", true), (person.GivenName, person.FamilyName, person.DisplayName, person.PrimaryEmailAddr.Address, person.Active));
             Assert.Equal(("Globex", "Globex"), (BooksCustomer(globex.Id).CompanyName, BooksCustomer(globex.Id).DisplayName));
+            Assert.Equal(("5550100", "5550100"), (person.PrimaryPhone.FreeFormNumber, BooksCustomer(globex.Id).PrimaryPhone.FreeFormNumber));
 
             bob.Contact.LastName = "Stones";
             bob.Contact.ModifiedOn = DateTime.UtcNow;
@@ -221,6 +233,14 @@ namespace QuickBooksSync.Tests
             Assert.Equal(byEmail.Id, ServerCustomer(ann.Id).Id);
             Assert.Equal(byName.Id, ServerCustomer(bob.Id).Id);
             Assert.Equal(2, _qb.ContactService.LoadAll(_ownerId, Constants.MinSyncDate, new HashSet<Guid>()).Count);
+
+            // Name parts joined with no space: an e-mail still matches.
+            new ServerSettingDao().Save(new ServerSetting { Key = "DistinctConnectCharacter", Value = "False" });
+            ContactLong cyServer = SaveContact("Cy", "Young", "cy@example.com");
+            Customer cy = AddCustomer("Cy", "Young", null, "cy@example.com");
+            Sync();
+
+            Assert.Equal(cyServer.Id, ServerCustomer(cy.Id).Id);
         }
 
         [Fact]
@@ -311,15 +331,19 @@ namespace QuickBooksSync.Tests
         [Fact]
         public void FailingRecordIsReportedAndTheOthersStillSync()
         {
-            // A phone number without a label makes the converter's label search throw.
-            ContactLong broken = SaveContact("Al", "Bad", "al@example.com", c => c.PhoneNumbers.Add(new PELDEBEX.ServerCluster.Property.PhoneNumber { LocalNumber = "5550100" }));
+            // A customer gone from QuickBooks can no longer be updated.
+            ContactLong gone = SaveContact("Al", "Gone", "al@example.com");
+            Sync();
+            File.Delete(_temp.File($"qbo/{Realm}/Customer/{BooksCustomer(gone.Id).Id}.json"));
+            gone.Contact.LastName = "Bad";
+            gone.Contact.ModifiedOn = DateTime.UtcNow;
+            _qb.ContactService.Update(gone);
             ContactLong bob = SaveContact("Bob", "Stone", "bob@example.com");
 
             Sync();
 
-            Assert.Null(_qb.OnlineContactHeaderPairRepositoryService.GetExternalId(broken.Id, AccountType.QBO));
             Assert.Equal("Stone", BooksCustomer(bob.Id).FamilyName);
-            Assert.Contains(Progress(), p => p.Message.StartsWith("Customer AddFromInfoFlo failed"));
+            Assert.Contains(Progress(), p => p.Message.StartsWith("Customer UpdateFromInfoFlo failed"));
         }
     }
 }

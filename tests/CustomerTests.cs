@@ -131,6 +131,11 @@ namespace QuickBooksSync.Tests
             Assert.Contains(new Entity(EntityType.Category, category), company.Company.BusinessEntities);
             Assert.Equal(new[] { new Entity(EntityType.Company, company.Id), new Entity(EntityType.Category, category) },
                 _customers.Get(saved.Id).Contact.BusinessEntities);
+
+            ContactLong bo = Contact("Bo");
+            bo.BusinessEntities = null;
+            Assert.Equal(new[] { new Entity(EntityType.Category, category) },
+                _customers.Get(_customers.Save(new InfoFloCustomer { Contact = bo }, category, false).Id).Contact.BusinessEntities);
         }
 
         /// <summary>

@@ -275,7 +275,7 @@ namespace QuickBooksSync.Tests
             var lines = books.Line.Select(l => l.AnyIntuitObject).OfType<SalesItemLineDetail>().Select(d => (d.ItemRef.Value, d.Qty, d.AnyIntuitObject, d.TaxCodeRef.Value));
             Assert.Equal(new[] { (widget.Id, 2m, (object)50m, gst.Id), (setup.Id, 1m, 100m, exempt.Id) }, lines);
             var discount = books.Line.Single(l => l.DetailType == LineDetailTypeEnum.DiscountLineDetail);
-            Assert.Equal((true, 10m, 19m), (((DiscountLineDetail)discount.AnyIntuitObject).PercentBased, ((DiscountLineDetail)discount.AnyIntuitObject).DiscountPercent, discount.Amount));
+            Assert.Equal((true, 10m, 20m), (((DiscountLineDetail)discount.AnyIntuitObject).PercentBased, ((DiscountLineDetail)discount.AnyIntuitObject).DiscountPercent, discount.Amount));
             Payment payment = new Intuit.Ipp.QueryFilter.QueryService<Payment>(_booksContext).ExecuteIdsQuery("SELECT * FROM Payment").Single();
             Assert.Equal((books.Id, cash.Id, 50m), (payment.Line[0].LinkedTxn[0].TxnId, payment.PaymentMethodRef.Value, payment.TotalAmt));
 
@@ -368,6 +368,13 @@ namespace QuickBooksSync.Tests
 
             Assert.Equal(3m, (decimal)AgentInvoice(ExternalId(invoice.Id))["Line"][0]["Quantity"]);
             Assert.Single(AgentInvoice(ExternalId(invoice.Id))["Payments"]);
+
+            // An untaxed first line, and an untaxed discount after a taxed line.
+            var mixed = SaveServerInvoice("S-2", invoice.ContactId, Item("Setup", 1, 100), Item("Widget", 2, 50, _gst), Item("Discount", 1, -10));
+            SyncDesktop();
+
+            Assert.Equal(new[] { ("Setup", (string)null, 0), ("Widget", "T1", 0), ("Discount", null, 1) },
+                AgentInvoice(ExternalId(mixed.Id))["Line"].Select(l => ((string)l["Name"], (string)l["TaxCodeId"], (int)l["LineType"])));
             Assert.DoesNotContain(Progress(), p => p.Message.Contains("failed"));
         }
     }

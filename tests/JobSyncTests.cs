@@ -160,12 +160,16 @@ namespace QuickBooksSync.Tests
             Guid stranger = _qb.ContactService.Save(new ContactLong { Contact = new PELDEBEX.ServerCluster.Entity.Contact { FirstName = "Bo", OwnerId = _ownerId } }, false).Id;
             ProjectLong refused = SaveProject("Shed", stranger);
             ProjectLong posted = SaveProject("Porch", _contactId);
+            ProjectLong bare = SaveProject("Bare");
+            bare.MemberEntities = null;
+            _qb.ProjectService.Update(bare);
             PutJob("J2", "C9", "Fence", null, null, ("JobNo", "J-200"));
 
             Sync();
 
             Assert.Null(_qb.DesktopJobHeaderPairRepositoryService.GetExternalId(refused.Id, AccountType.QBD));
             Assert.Contains(Progress(), p => p.Message.StartsWith("Project AddFromInfoFlo failed: cannot find any individual/company in row Shed"));
+            Assert.Contains(Progress(), p => p.Message.StartsWith("Project AddFromInfoFlo failed: cannot find any individual/company in row Bare"));
             Assert.Equal("Porch", (string)Job(posted.Id)["JobName"]);
             // A job's customer that is not linked is no member of the project it becomes.
             Assert.Empty(Project("J2").MemberEntities);

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading.Tasks;
 using PELDEBEX.ServerCluster.Sync.QuickBooks;
 using Xunit;
 
@@ -23,6 +25,30 @@ namespace QuickBooksSync.Tests
                 Assert.Equal(CustomerMappingType.Project, read.MappingType);
                 Assert.True(read.InfoFloFieldPropertyDictionary["Budget"].IsCustomField);
                 Assert.Equal("^(.*)$", read.QuickBooksFieldMappingDictionary["1"].QuickBooksDataFormat);
+            }
+        }
+
+        /// <summary>
+        /// The file is a pipe, so the first reader waits in the middle of its read until another
+        /// process writes to it.
+        /// </summary>
+        [Fact]
+        public void ASecondCallerDuringTheFirstReadGetsTheMappingsToo()
+        {
+            using (var temp = new TempFolder())
+            {
+                var file = temp.File("QuickBooksCustomerMapping.json");
+                Process.Start("mkfifo", file).WaitForExit();
+                var dao = new QuickBooksCustomerMappingDao(file);
+                Task<IList<QuickBooksCustomerMapping>> first = Task.Run(() => dao.Get());
+                first.Wait(300);
+                Task<IList<QuickBooksCustomerMapping>> second = Task.Run(() => dao.Get());
+                second.Wait(300);
+                Process.Start("sh", $"-c \"echo '[{{}}]' > '{file}'\"").WaitForExit();
+
+                Assert.True(first.Wait(10000) && second.Wait(10000));
+                Assert.Single(first.Result);
+                Assert.Single(second.Result);
             }
         }
     }

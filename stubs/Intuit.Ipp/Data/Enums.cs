@@ -40,7 +40,7 @@ namespace Intuit.Ipp.Data
         NotSet
     }
 
-    /// <summary>Names what ItemLineDetail.AnyIntuitObject holds.</summary>
+    /// <summary>Names what SalesItemLineDetail.AnyIntuitObject holds.</summary>
     public enum ItemChoiceType
     {
         UnitPrice

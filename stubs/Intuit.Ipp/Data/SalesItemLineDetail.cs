@@ -2,9 +2,16 @@
 namespace Intuit.Ipp.Data
 {
     /// <summary>
-    /// The item line of a sales transaction.
+    /// The item line of a sales transaction: item, quantity and unit price (AnyIntuitObject, named by
+    /// ItemElementName).
     /// </summary>
-    public class SalesItemLineDetail : ItemLineDetail
+    public class SalesItemLineDetail
     {
+        public decimal Qty { get; set; }
+        public bool QtySpecified { get; set; }
+        public object AnyIntuitObject { get; set; }
+        public ItemChoiceType ItemElementName { get; set; }
+        public ReferenceType ItemRef { get; set; }
+        public ReferenceType TaxCodeRef { get; set; }
     }
 }

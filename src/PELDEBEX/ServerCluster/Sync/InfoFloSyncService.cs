@@ -173,7 +173,8 @@ namespace PELDEBEX.ServerCluster.Sync
                     // Emails
                     if (this.config.EmailAction == UpdateMode.Auto)
                     {
-                        var emails = GetEmails(access, obj);
+                        // The company's own stored addresses are kept in the new list.
+                        var emails = GetEmails(access, obj, cLong.EmailAddresses);
                         if (emails != null && emails.Count > 0)
                         {
                             cLong.EmailAddresses = emails;
@@ -210,7 +211,10 @@ namespace PELDEBEX.ServerCluster.Sync
                         if (addresses != null && addresses.Any())
                         {
                             // New addresses come first and the existing ones after, so when none
-                            // is marked default, the first new address becomes the default.
+                            // is marked default, the first new address becomes the default. An
+                            // address already stored is not added again.
+                            addresses.RemoveAll(a => cLong.PostAddresses.Any(p => p.Street == a.Street && p.Additional == a.Additional && p.City == a.City
+                                && p.Province == a.Province && p.PostalCode == a.PostalCode && p.Country == a.Country));
                             addresses.AddRange(cLong.PostAddresses);
                             if (!addresses.Any(p => p.IsDefault))
                                 addresses.First().IsDefault = true;
@@ -236,7 +240,9 @@ namespace PELDEBEX.ServerCluster.Sync
                         {
                             // Same order as for addresses: the new numbers go ahead of the stored
                             // ones, so the default falls to a new number only when no stored one
-                            // has it.
+                            // has it. A number already stored is not added again.
+                            numbers.RemoveAll(n => cLong.PhoneNumbers.Any(p => p.CountryCode == n.CountryCode && p.AreaCode == n.AreaCode
+                                && p.Number == n.Number && p.Extension == n.Extension));
                             numbers.AddRange(cLong.PhoneNumbers);
                             if(!numbers.Any(p => p.IsDefault))
                                 numbers.First().IsDefault = true;
@@ -492,7 +498,7 @@ namespace PELDEBEX.ServerCluster.Sync
         }
 
         // handle email differs from mapping
-        private EmailAddress GetEmailInternal(Database.Access access, int number, QBSyncEntity obj)
+        private EmailAddress GetEmailInternal(Database.Access access, int number, QBSyncEntity obj, IList<EmailAddress> storedEmails = null)
         {
             string keyAddress = string.Format("Email{0}_KeyTemplate_Address", number);
             string keyLabel = string.Format("Email{0}_KeyTemplate_Label", number);
@@ -502,7 +508,7 @@ namespace PELDEBEX.ServerCluster.Sync
             {
                 Label = (this.config.Mappings[keyLabel] == null) ? "Primary" :
                     this.config.Mappings[keyLabel][0],
-                Address = (this.config.Mappings[keyAddress] == null) ? "Primary" :
+                Address = (this.config.Mappings[keyAddress] == null) ? string.Empty :
                     GetMultipleMappings(obj, this.config.Mappings[keyAddress]),
             };
 
@@ -510,18 +516,18 @@ namespace PELDEBEX.ServerCluster.Sync
                 return null;
 
             // An address already known as a sender for this user is left out, so the same e-mail
-            // address is not attached to a second record.
+            // address is not attached to a second record; one of the given stored addresses is kept.
             EntityBase sender = EmailAddressOps.FindSenderFromEmailAddress(access, myUserId, eb.Address);
-            if (sender != null)
+            if (sender != null && (storedEmails == null || !storedEmails.Any(ea => ea.Address == eb.Address)))
                 return null;
 
             return eb;
         }
 
-        private List<EmailAddress> GetEmails(Database.Access access, QBSyncEntity e)
+        private List<EmailAddress> GetEmails(Database.Access access, QBSyncEntity e, IList<EmailAddress> storedEmails = null)
         {
-            EmailAddress eb = GetEmailInternal(access, 1, e);
-            EmailAddress sh = GetEmailInternal(access, 2, e);
+            EmailAddress eb = GetEmailInternal(access, 1, e, storedEmails);
+            EmailAddress sh = GetEmailInternal(access, 2, e, storedEmails);
 
             List<EmailAddress> eas = new List<EmailAddress>();
 

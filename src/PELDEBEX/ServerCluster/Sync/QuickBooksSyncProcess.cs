@@ -187,6 +187,7 @@ namespace PELDEBEX.ServerCluster.Sync
                     
                     // start sync process
                     _logger.DebugFormat("Starting Sync Engine ...");
+                    var syncStart = DateTime.UtcNow;
                     StartSync();
 
                     // update sync status
@@ -194,8 +195,8 @@ namespace PELDEBEX.ServerCluster.Sync
                     var ex = param.SyncDest.GetErrors();
                     lock (_logLock)
                     {
-                        // A run counts as failed if the engine raised SyncException or the
-                        // destination reported errors; the flag is cleared so the next run starts
+                        // A run counts as failed if the engine raised SyncException or threw, or
+                        // the destination reported errors; the flag is cleared so the next run starts
                         // fresh. Failed runs keep the old times, so the same window is tried
                         // again.
                         if (_syncStopped || !String.IsNullOrEmpty(ex))
@@ -205,9 +206,9 @@ namespace PELDEBEX.ServerCluster.Sync
                         }
                         else
                         {
-                            // Both cursors get the same end time, so the next run only picks up
-                            // records changed after this run finished.
-                            _lastSync = DateTime.UtcNow;
+                            // Both cursors get the time this run started, so the next run also
+                            // picks up records changed while this one ran.
+                            _lastSync = syncStart;
                             _syncConfig.DestLastSync = _lastSync;
                             _syncConfig.SrcLastSync = _lastSync;
                             QBSyncConfig = _syncConfig;
@@ -255,6 +256,7 @@ namespace PELDEBEX.ServerCluster.Sync
             catch (Exception ex)
             {
                 _logger.Error("Sync ends with error", ex);
+                _OnSyncException(this, ex);
             }
             finally
             {

@@ -28,7 +28,7 @@ namespace PELDEBEX.ServerCluster.Sync
             var headerList = new List<QBHeader>();
 
             var localTimeFrom = from;
-            var command = new QuickBooksCommand();
+            using var command = new QuickBooksCommand();
             // Year 1753 is treated as "no lower bound", so every customer is read; any other date
             // filters on TimeModified.
             if(from.Year == 1753)
@@ -40,10 +40,11 @@ namespace PELDEBEX.ServerCluster.Sync
             // invariant-culture string.
             command.Parameters.AddWithValue("@time", localTimeFrom.ToString(CultureInfo.InvariantCulture));
             command.Connection = new QuickBooksConnection(_connectionString);
+            using var connection = command.Connection;
             command.Connection.RuntimeLicense = "YOUR_RUNTIME_LICENSE";
 
             _logger.DebugFormat("Execute QB Reader ({0}) ...", from);
-            var reader = command.ExecuteReader();
+            using var reader = command.ExecuteReader();
 
             _logger.Debug("Parsing QB Reader ...");
             // parse
@@ -69,13 +70,14 @@ namespace PELDEBEX.ServerCluster.Sync
         /// </summary>
         public QBSyncEntity Load(String objectId)
         {            
-            var cmd = new QuickBooksCommand();
+            using var cmd = new QuickBooksCommand();
             cmd.CommandText = "SELECT Id, FullName, EditSequence, Email, Phone, TimeModified FROM Customer WHERE Id = @id";
             cmd.Parameters.AddWithValue("@id", objectId);
             cmd.Connection = new QuickBooksConnection(_connectionString);
+            using var connection = cmd.Connection;
             cmd.Connection.RuntimeLicense = "YOUR_RUNTIME_LICENSE";
 
-            var quickBooksDataAdapter = new QuickBooksDataAdapter(cmd);
+            using var quickBooksDataAdapter = new QuickBooksDataAdapter(cmd);
             var dataTable = new DataTable();
             quickBooksDataAdapter.Fill(dataTable);
 
