@@ -150,6 +150,7 @@ namespace QuickBooksSync.Tests
             var project = new ProjectLong { Project = new PELDEBEX.ServerCluster.Entity.Project { OwnerId = _userId } };
             project.MemberEntities.Add(new Entity(EntityType.Company, company.Id));
             _composition.ProjectService.Save(project, true, false);
+            _composition.ProjectService.Save(new ProjectLong { Project = new PELDEBEX.ServerCluster.Entity.Project { OwnerId = _userId }, MemberEntities = null }, true, false);
             var old = new InfoFloCustomer { Contact = ann, Company = company };
 
             new ProjectCustomerTypeChangeMessageService(_composition.ProjectService, _composition.EntityRelationService)

@@ -29,7 +29,7 @@ namespace PELDEBEX.ServerCluster.Relation
             }
             return projects.AsEnumerable()
                 .Where(p => !p.Project.IsRemoved)
-                .SelectMany(p => p.MemberEntities.Where(m => m.EntityType == rightType).Select(m => new EntityRelation { LeftId = p.Id, RightId = m.Id }))
+                .SelectMany(p => (p.MemberEntities ?? Enumerable.Empty<Object.Entity>()).Where(m => m.EntityType == rightType).Select(m => new EntityRelation { LeftId = p.Id, RightId = m.Id }))
                 .ToList();
         }
     }
