@@ -193,7 +193,7 @@ namespace PELDEBEX.ServerCluster.Sync
                     // update sync status
                     _logger.DebugFormat("Saving Sync Config ...");
                     var ex = param.SyncDest.GetErrors();
-                    lock (_logLock)
+                    lock (_syncStoppedLock)
                     {
                         // A run counts as failed if the engine raised SyncException or threw, or
                         // the destination reported errors; the flag is cleared so the next run starts
@@ -233,7 +233,7 @@ namespace PELDEBEX.ServerCluster.Sync
         /// </summary>
         private void _OnSyncException(object sender, Exception ex)
         {
-            lock (_logLock)
+            lock (_syncStoppedLock)
             {
                 _syncStopped = true;
             }
@@ -243,7 +243,7 @@ namespace PELDEBEX.ServerCluster.Sync
         /// Static, so it is shared by every instance in the AppDomain; it guards _syncStopped
         /// between the engine's exception event and the loop's result check.
         /// </summary>
-        private static readonly object _logLock = new object();
+        private static readonly object _syncStoppedLock = new object();
         private QuickBooksSyncEngine _syncEngine;
         private System.Threading.Thread _syncThread;
         private void StartSync()
