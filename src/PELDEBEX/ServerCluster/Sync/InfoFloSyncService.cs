@@ -338,8 +338,7 @@ namespace PELDEBEX.ServerCluster.Sync
                 var t = companyMetas.First(cm => cm.Name == name).DataType;
                 if (t == DataType.SimpleText || t == DataType.LongText)
                 {
-                    string str = GetMultipleMappings(e, mapping.Value);
-                    extension.Extensions[name] = str;
+                    extension.Extensions[name] = GetMultipleMappings(e, mapping.Value);
                 }
             }
 

@@ -103,8 +103,7 @@ namespace PELDEBEX.ServerCluster.Sync
         private void InitSyncThread()
         {
             // Starts the thread only once per instance.
-            var ret = _syncThread != null;
-            if (ret) return;
+            if (_syncThread != null) return;
 
             IsExiting = false;
             _syncThread = new System.Threading.Thread(SyncProcess)

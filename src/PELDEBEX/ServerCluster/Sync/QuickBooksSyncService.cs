@@ -27,7 +27,6 @@ namespace PELDEBEX.ServerCluster.Sync
         {
             var headerList = new List<QBHeader>();
 
-            var localTimeFrom = from;
             using var command = new QuickBooksCommand();
             // Year 1753 is treated as "no lower bound", so every customer is read; any other date
             // filters on TimeModified.
@@ -38,7 +37,7 @@ namespace PELDEBEX.ServerCluster.Sync
 
             // The parameter is bound even when the query has no @time, and the date goes in as an
             // invariant-culture string.
-            command.Parameters.AddWithValue("@time", localTimeFrom.ToString(CultureInfo.InvariantCulture));
+            command.Parameters.AddWithValue("@time", from.ToString(CultureInfo.InvariantCulture));
             command.Connection = new QuickBooksConnection(_connectionString);
             using var connection = command.Connection;
             command.Connection.RuntimeLicense = "YOUR_RUNTIME_LICENSE";
