@@ -142,7 +142,7 @@ namespace QuickBooksSync.Tests
                 ((string)job["CustomerId"], (string)job["JobName"], (DateTime)job["StartDate"], (string)job["CustomFieldAgent"]["CustomFieldDictionary"]["JobNo"],
                     (string)job["CustomFieldAgent"]["CustomFieldDictionary"]["Region"]));
 
-            new ServerSettingDao().Save(new ServerSetting { SettingId = 628, Value = "True" });
+            new ServerSettingDao().Save(new ServerSetting { SettingId = Constant.ServerSettingIdForCheckQuickBooksPOSTrimStrings, Value = "True" });
             project.Project.Name = "Changed " + longName;
             project.Extension.Extensions["region"] = new string('r', 35);
             project.Project.ModifiedOn = DateTime.UtcNow;
