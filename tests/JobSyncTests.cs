@@ -18,7 +18,7 @@ namespace QuickBooksSync.Tests
 {
     /// <summary>
     /// The project step of a QuickBooks Desktop account, run as QuickBooksDesktopSyncService runs it,
-    /// against the Desktop agent stand-in, for a customer the customer chain has linked.
+    /// against the Desktop agent stand-in, for a customer linked as the customer step links it.
     /// </summary>
     public class JobSyncTests : IDisposable
     {

@@ -161,7 +161,7 @@ namespace QuickBooksSync.Tests
         }
 
         [Fact]
-        public void InitializeTableEmptiesThisVersionsCaches()
+        public void InitializeTableEmptiesEveryCache()
         {
             var caches = Caches().ToList();
             foreach (var cache in caches)
