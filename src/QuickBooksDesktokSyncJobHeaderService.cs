@@ -22,7 +22,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             // Blocks on the async load. ToDictionary throws if two jobs share an Id, and the
             // result holds only jobs changed since lastSyncedDateTime.
-            return ((IQuickBooksJobEntityService)quickBooksJobEntityService).LoadAll(lastSyncedDateTime).GetAwaiter().GetResult().ToDictionary(x=>x.Id);
+            return quickBooksJobEntityService.LoadAll(lastSyncedDateTime).GetAwaiter().GetResult().ToDictionary(x=>x.Id);
         }
 
         /// <summary>

@@ -78,13 +78,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             return true;
         }
 
-        /// <summary>
-        /// Throws InvalidCastException if the config returned for the account is not an
-        /// AccountSyncConfig.
-        /// </summary>
         private bool IsEnabled(AccountBase account, QuickBooksSyncParam syncParam)
         {
-            var config = (AccountSyncConfig)syncParam.AccountSyncConfigFunc(account);
+            var config = syncParam.AccountSyncConfigFunc(account);
             return config.IsEnabled;
         }
 

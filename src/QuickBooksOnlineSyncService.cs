@@ -88,7 +88,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         private bool IsEnabled(AccountBase account, QuickBooksSyncParam syncParam)
         {
-            var config = (AccountSyncConfig)syncParam.AccountSyncConfigFunc(account);
+            var config = syncParam.AccountSyncConfigFunc(account);
             return config.IsEnabled;
         }
 
