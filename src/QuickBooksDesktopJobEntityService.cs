@@ -46,9 +46,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             _httpClient = _httpClientFactory.BuildHttpClient(config).GetAwaiter().GetResult();
             try
             {
-                // Setting 628 turns on truncation. A missing row, an unparsable value or a failed
+                // This setting turns on truncation. A missing row, an unparsable value or a failed
                 // read all leave truncation off.
-                ServerSetting serverSetting = _serverSettingDao.Get(628);
+                ServerSetting serverSetting = _serverSettingDao.Get(Constant.ServerSettingIdForCheckQuickBooksPOSTrimStrings);
                 if (serverSetting != null)
                 {
                     // TryParse writes false when the value does not parse, so only a "true" value,
