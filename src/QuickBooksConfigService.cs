@@ -56,7 +56,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 return _quickBooksConfig;
             }
 
-            using (var o = TimedLock.Lock(Padlock))
+            using (TimedLock.Lock(Padlock))
             {
                 if (_quickBooksConfig != null)
                 {
@@ -91,7 +91,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             Disk.SafeCreateDirectory(Path.GetDirectoryName(_configFile));
 
             //Save file
-            using (var o = TimedLock.Lock(Padlock))
+            using (TimedLock.Lock(Padlock))
             {
                 JsonUtils.ToJsonFile(quickBooksConfig, _configFile);
             }

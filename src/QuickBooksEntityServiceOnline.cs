@@ -246,10 +246,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					// IdsException from FindById is caused by a 404 from the underlying API, meaning the entity was already deleted.
 					// In this case we still want to proceed with deleting the entity from our cache table.
 					// An error from Delete itself reaches the caller, and the cache row is kept.
-					var res = await Get(id);
 					// Get reads only the cache, so a row that is missing there makes this call
 					// throw, and nothing is removed.
-					entityCache = res.Entity;
+					entityCache = (await Get(id)).Entity;
 				}
 
 				// The cache row is removed only once the remote delete succeeded or the entity was

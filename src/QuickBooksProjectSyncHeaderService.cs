@@ -33,7 +33,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// </summary>
         public override void Initialize(SyncConfig syncConfig)
         {
-            using (var o = TimedLock.Lock(this))
+            using (TimedLock.Lock(this))
             {
                 base.Initialize(syncConfig);               
             }
