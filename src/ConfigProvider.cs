@@ -29,7 +29,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         }
 
 
-        public SyncConfig GetConfigAsync(AccountBase account, QuickbooksSyncType syncType, SyncConfig baseSyncConfig)
+        public SyncConfig GetConfig(AccountBase account, QuickbooksSyncType syncType, SyncConfig baseSyncConfig)
         {
             // Lazy load on first use; there is no locking, so concurrent first calls may each load
             // the file.
@@ -146,7 +146,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         }
 
         /// <summary>
-        /// Hook for subclasses; the default returns the caller's object itself, so GetConfigAsync
+        /// Hook for subclasses; the default returns the caller's object itself, so GetConfig
         /// changes baseSyncConfig in place.
         /// </summary>
         protected virtual SyncConfig BuildConfig(AccountBase account, SyncConfig baseSyncConfig)

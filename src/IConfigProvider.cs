@@ -7,7 +7,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
     /// </summary>
     public interface IConfigProvider
     {
-        SyncConfig GetConfigAsync(AccountBase account, QuickbooksSyncType syncType, SyncConfig baseSyncConfig);
+        SyncConfig GetConfig(AccountBase account, QuickbooksSyncType syncType, SyncConfig baseSyncConfig);
 
         void Update(SyncConfig syncConfig, SyncResult syncResult, AccountBase account, QuickbooksSyncType syncType);
     }

@@ -121,19 +121,19 @@ public class QuickBooksDataServiceProvider : IQuickBooksDataServiceProvider
     /// </exception>
     private void SaveSessionDetails(Guid accountId, QuickBooksSessionDetails sessionDetails)
     {
-        QuickBooksOnlineToken account = _quickBooksOnlineTokenService.Get(accountId);
+        QuickBooksOnlineToken token = _quickBooksOnlineTokenService.Get(accountId);
 
         // A refresh for an account with no stored token record is treated as an error instead of
         // creating one.
-        if (account == null)
+        if (token == null)
             throw new ApplicationException($"Cannot find QuickBooks token with account id [{accountId}]");
 
-        account.Realm = sessionDetails.RealmId;
-        account.AccessToken = sessionDetails.AccessToken;
-        account.AccessTokenExpireDateTime = sessionDetails.AccessTokenExpireDateTime;
-        account.RefreshToken = sessionDetails.RefreshToken;
-        account.RefreshTokenExpireDateTime = sessionDetails.RefreshTokenExpireDateTime;
+        token.Realm = sessionDetails.RealmId;
+        token.AccessToken = sessionDetails.AccessToken;
+        token.AccessTokenExpireDateTime = sessionDetails.AccessTokenExpireDateTime;
+        token.RefreshToken = sessionDetails.RefreshToken;
+        token.RefreshTokenExpireDateTime = sessionDetails.RefreshTokenExpireDateTime;
 
-        _quickBooksOnlineTokenService.Update(account);
+        _quickBooksOnlineTokenService.Update(token);
     }
 }

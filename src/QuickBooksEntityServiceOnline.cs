@@ -271,7 +271,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 		{
 			DateTime modifiedOn = entity.MetaData.LastUpdatedTime.ToUniversalTime();
 
-			TCacheEntity savedQuickBookCustomer = new TCacheEntity
+			TCacheEntity cacheEntity = new TCacheEntity
 			{
 				Entity = entity,
 				AccountName = QuickBooksOnlineConfig.AccountName,
@@ -281,14 +281,14 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 			// SQL Server datetime cannot hold dates before 1753-01-01, so earlier timestamps are
 			// raised to that minimum before saving.
-			if (savedQuickBookCustomer.ModifiedOn < SqlDateTime.MinValue.Value)
+			if (cacheEntity.ModifiedOn < SqlDateTime.MinValue.Value)
 			{
-				savedQuickBookCustomer.ModifiedOn = SqlDateTime.MinValue.Value;
+				cacheEntity.ModifiedOn = SqlDateTime.MinValue.Value;
 			}
 			// Subclasses fill their own cache columns here, after the common fields are set and
 			// before the row is written.
-			SetExtraFields(entity, savedQuickBookCustomer);
-			quickBooksCachedEntityService.SaveOrUpdate(savedQuickBookCustomer);
+			SetExtraFields(entity, cacheEntity);
+			quickBooksCachedEntityService.SaveOrUpdate(cacheEntity);
 		}
 
 		protected abstract void SetExtraFields(TEntity entity, TCacheEntity quickBooksCacheEntity);

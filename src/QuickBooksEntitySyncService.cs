@@ -27,7 +27,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             var accountSyncConfig = syncParam.AccountSyncConfigFunc(account);
 
             return
-                configProvider.GetConfigAsync(account, syncParam.QuickBooksSyncType,
+                configProvider.GetConfig(account, syncParam.QuickBooksSyncType,
                     accountSyncConfig);
         }
 

@@ -235,7 +235,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                             return null;
                         }
                     },
-                    (contact, property, value) =>
+                    (project, property, value) =>
                     {
                         // Project meta fields are matched by their description, ignoring case;
                         // SingleOrDefault throws if two meta fields share a description.
