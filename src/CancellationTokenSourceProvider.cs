@@ -7,7 +7,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
     /// </summary>
     public class CancellationTokenSourceProvider : ICancellationTokenSourceProvider
     {
-        public CancellationTokenSource GetCancellationTokenSourceTokenSource()
+        public CancellationTokenSource GetCancellationTokenSource()
         {
             return new CancellationTokenSource();
         }

@@ -7,6 +7,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
     /// </summary>
     public interface ICancellationTokenSourceProvider
     {
-        CancellationTokenSource GetCancellationTokenSourceTokenSource();
+        CancellationTokenSource GetCancellationTokenSource();
     }
 }

@@ -35,25 +35,25 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             add
             {
-                EventHandler bh;
-                EventHandler h = _bufferedEvent;
+                EventHandler expected;
+                EventHandler current = _bufferedEvent;
                 do
                 {
-                    bh = h;
-                    var ha = (EventHandler)Delegate.Combine(bh, value);
-                    h = System.Threading.Interlocked.CompareExchange(ref _bufferedEvent, ha, bh);
-                } while (h != bh);
+                    expected = current;
+                    var updated = (EventHandler)Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _bufferedEvent, updated, expected);
+                } while (current != expected);
             }
             remove
             {
-                EventHandler bh;
-                EventHandler h = _bufferedEvent;
+                EventHandler expected;
+                EventHandler current = _bufferedEvent;
                 do
                 {
-                    bh = h;
-                    var ha = (EventHandler)Delegate.Remove(bh, value);
-                    h = System.Threading.Interlocked.CompareExchange(ref _bufferedEvent, ha, bh);
-                } while (h != bh);
+                    expected = current;
+                    var updated = (EventHandler)Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _bufferedEvent, updated, expected);
+                } while (current != expected);
             }
         }
 
