@@ -78,7 +78,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             QuickBooksSyncParamProvider = new QuickBooksSyncParamProvider();
             OnlineConfigProvider = new QuickBooksOnlineConfigProvider(LocalAppSettingsDao, Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
 
-            // ---------- customers, QuickBooks Online chain ----------
+            // ---------- customers, QuickBooks Online ----------
             OnlineContactHeaderPairRepositoryService = new QuickBooksOnlineContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
             ContactConverter = new QuickBooksContactConverter(MetaService, MetaService, QuickBooksCustomerMappingDao, new CustomMappingFieldServiceFactory(),
                 CompanyService, QuickBooksConfigService, InfoFloCustomerService, serverSettingDao);
@@ -91,7 +91,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksOnlineCustomerHeaderService(OnlineContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(OnlineContactHeaderPairRepositoryService)));
 
-            // ---------- customers, QuickBooks Desktop chain ----------
+            // ---------- customers, QuickBooks Desktop ----------
             var httpClientFactory = new HttpClientFactory();
             DesktopConfigProvider = new QuickBooksDesktopConfigProvider(Path.Combine(dataFolder, "QuickBooksSyncResult.json"));
             DesktopContactHeaderPairRepositoryService = new QuickBooksDesktopContactHeaderPairRepositoryService(new QuickBooksContactHeaderPairDao());
@@ -102,7 +102,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     new QuickBooksDesktopCustomerHeaderService(desktopContactEntityService, QuickBooksConfigService, serverSettingDao),
                     new QuickBooksContactSyncHeaderIdPairService(DesktopContactHeaderPairRepositoryService)));
 
-            // ---------- jobs, QuickBooks Desktop chain (jobs exist only there) ----------
+            // ---------- jobs, QuickBooks Desktop (jobs exist only there) ----------
             DesktopJobHeaderPairRepositoryService = new QuickBooksDesktopJobHeaderPairRepositoryService(new QuickBooksJobHeaderPairDao());
             var desktopJobEntityService = new QuickBooksDesktopJobEntityService(httpClientFactory, serverSettingDao);
             DesktopJobSyncService = new QuickBooksJobSyncService(
