@@ -246,10 +246,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					// IdsException from FindById is caused by a 404 from the underlying API, meaning the entity was already deleted.
 					// In this case we still want to proceed with deleting the entity from our cache table.
 					// An error from Delete itself reaches the caller, and the cache row is kept.
-					var res = await Get(id);
 					// Get reads only the cache, so a row that is missing there makes this call
 					// throw, and nothing is removed.
-					entityCache = res.Entity;
+					entityCache = (await Get(id)).Entity;
 				}
 
 				// The cache row is removed only once the remote delete succeeded or the entity was
@@ -272,7 +271,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 		{
 			DateTime modifiedOn = entity.MetaData.LastUpdatedTime.ToUniversalTime();
 
-			TCacheEntity savedQuickBookCustomer = new TCacheEntity
+			TCacheEntity cacheEntity = new TCacheEntity
 			{
 				Entity = entity,
 				AccountName = QuickBooksOnlineConfig.AccountName,
@@ -282,14 +281,14 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 			// SQL Server datetime cannot hold dates before 1753-01-01, so earlier timestamps are
 			// raised to that minimum before saving.
-			if (savedQuickBookCustomer.ModifiedOn < SqlDateTime.MinValue.Value)
+			if (cacheEntity.ModifiedOn < SqlDateTime.MinValue.Value)
 			{
-				savedQuickBookCustomer.ModifiedOn = SqlDateTime.MinValue.Value;
+				cacheEntity.ModifiedOn = SqlDateTime.MinValue.Value;
 			}
 			// Subclasses fill their own cache columns here, after the common fields are set and
 			// before the row is written.
-			SetExtraFields(entity, savedQuickBookCustomer);
-			quickBooksCachedEntityService.SaveOrUpdate(savedQuickBookCustomer);
+			SetExtraFields(entity, cacheEntity);
+			quickBooksCachedEntityService.SaveOrUpdate(cacheEntity);
 		}
 
 		protected abstract void SetExtraFields(TEntity entity, TCacheEntity quickBooksCacheEntity);
