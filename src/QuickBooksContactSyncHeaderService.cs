@@ -84,7 +84,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 if ((header.InfoFloSyncHeader as QuickBooksEntityHeader<Guid>)?.SyncHeader is InfoFloCustomerSyncHeader contact)
                 {
                     // Suppliers leave the customer add list and go to the separate transfer list.
-                    if (contact.CustomerType == CustomerType.供应商)
+                    if (contact.CustomerType == CustomerType.VENDOR)
                     {
                         quickbooksTransferListForVendor.Add(header);
                     }

@@ -41,13 +41,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             {
                 return infoFloEntity.Company?.Company.CompanyName;
             }
-            if (infoFloEntity.CustomerType == CustomerType.客户)
+            if (infoFloEntity.CustomerType == CustomerType.Contact)
             {
                 // Any missing name part becomes empty, so a contact with neither name gives a
                 // single space and one with only a first name gives "Ann ".
                 return infoFloEntity.Contact?.Contact?.FirstName + " " + infoFloEntity.Contact?.Contact?.LastName;
             }
-            // Any customer type other than company or customer has no display name.
+            // Any customer type other than company or contact has no display name.
             return "";
         }
 

@@ -101,7 +101,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// </summary>
         internal CustomerType GetQuickBooksCustomerType(QuickBooksContactHeader quickBooksSyncHeader)
         {
-            if (quickBooksConfigService.GetQuickBooksConfig().IsSyncQuickBooksCompanyToInfoFloContact) return CustomerType.Person;
+            if (quickBooksConfigService.GetQuickBooksConfig().IsSyncQuickBooksCompanyToInfoFloContact) return CustomerType.Contact;
             // A customer with no first, middle or last name (null or whitespace) is treated as a
             // company.
             if (string.IsNullOrWhiteSpace(quickBooksSyncHeader.FirstName) &&
@@ -112,7 +112,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             else
             {
-                return CustomerType.Person;
+                return CustomerType.Contact;
             }
         }
         
@@ -127,7 +127,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 CustomerType entityType = GetQuickBooksCustomerType(quickBooksSyncHeader);
                 switch (entityType)
                 {
-                    case CustomerType.Person:
+                    case CustomerType.Contact:
                     {
                         // Person order is e-mail first, then display name; e.g. e-mail "a@b" and
                         // display "Ann" give ["a@b", "Ann"].

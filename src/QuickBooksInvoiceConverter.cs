@@ -447,7 +447,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			}
 
 			InfoFloCustomer infoFloCustomer = _infoFloCustomerService.Get(infoFloCustomerId);
-			if (infoFloCustomer == null || infoFloCustomer.CustomerType == CustomerType.Default)
+			if (infoFloCustomer == null || infoFloCustomer.CustomerType == CustomerType.Undefined)
 			{
 				string errorMsg = $"{LocalizationMessages.InfoFloCustomerNotFound}{infoFloCustomerId}";
 				Logger.LogError(LocalizationMessages.SyncTaskError, ConvertDetailsToString(quickBooksInvoice),

@@ -154,7 +154,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             if (customerId != Guid.Empty)
             {
                 var customer = _infoFloCustomerService.Get(customerId);
-                if (customer != null && customer.CustomerType != CustomerType.NotSpecified)
+                if (customer != null && customer.CustomerType != CustomerType.Undefined)
                 {
                     if(customer.CustomerType == CustomerType.Company)
                     {
@@ -166,7 +166,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                             projectLong.MemberEntities.Add(projectCompanyEntity);
                         }
                     }
-                    else if(customer.CustomerType == CustomerType.Individual){
+                    else if(customer.CustomerType == CustomerType.Contact){
                         var projectIndividualEntity = new Object.Entity(EntityType.Individual, customer.Contact.Contact.Id);
                         if (!projectLong.MemberEntities.Contains(projectIndividualEntity))
                         {

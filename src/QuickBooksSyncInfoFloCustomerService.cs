@@ -77,8 +77,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public void Delete(Guid infoFloContactId)
         {
             InfoFloCustomer customer = _infoFloCustomerService.Get(infoFloContactId);
-            // Entity records and unknown ids are ignored rather than reported.
-            if (customer == null || customer.CustomerType == CustomerType.Entity)
+            // Customers of no type and unknown ids are ignored rather than reported.
+            if (customer == null || customer.CustomerType == CustomerType.Undefined)
             {
                 return;
             }
