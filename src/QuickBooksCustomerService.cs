@@ -20,7 +20,7 @@ public abstract class QuickBooksCustomerService : IQuickBooksCustomerService, IS
     }
 
     // Service-to-Entity method
-    public QuickBooksCustomer? Get(string quickBooksContactId) => ((IQuickBooksEntityService<QuickBooksCustomer>)_quickBooksContactEntityService).Get(quickBooksContactId).GetAwaiter().GetResult();
+    public QuickBooksCustomer? Get(string quickBooksContactId) => _quickBooksContactEntityService.Get(quickBooksContactId).GetAwaiter().GetResult();
 
     public QuickBooksCustomer? Save(QuickBooksCustomer? quickBooksCustomer)
     {
@@ -36,12 +36,12 @@ public abstract class QuickBooksCustomerService : IQuickBooksCustomerService, IS
             return null;
         }
 
-        return ((IQuickBooksEntityService<QuickBooksCustomer>)_quickBooksContactEntityService).Save(quickBooksCustomer!).GetAwaiter().GetResult();
+        return _quickBooksContactEntityService.Save(quickBooksCustomer!).GetAwaiter().GetResult();
     }
 
-    public QuickBooksCustomer? Update(QuickBooksCustomer? quickBooksCustomer) => ((IQuickBooksEntityService<QuickBooksCustomer>)_quickBooksContactEntityService).Update(quickBooksCustomer).GetAwaiter().GetResult();
+    public QuickBooksCustomer? Update(QuickBooksCustomer? quickBooksCustomer) => _quickBooksContactEntityService.Update(quickBooksCustomer).GetAwaiter().GetResult();
 
-    public void Delete(string quickBooksContactId) => ((IQuickBooksEntityService<QuickBooksCustomer>)_quickBooksContactEntityService).Delete(quickBooksContactId).GetAwaiter().GetResult();
+    public void Delete(string quickBooksContactId) => _quickBooksContactEntityService.Delete(quickBooksContactId).GetAwaiter().GetResult();
 
     public IList<string> GetDistinction(QuickBooksCustomer? entity)
     {
