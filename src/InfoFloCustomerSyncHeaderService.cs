@@ -47,8 +47,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             IDictionary<Guid, InfoFloCustomerSyncHeader> dictionary = new Dictionary<Guid, InfoFloCustomerSyncHeader>();
             foreach (var item in contacts)
             {
-                var infofloContactHeader = new InfoFloCustomerSyncHeader { ContactSyncHeader = item.Value };
-                dictionary[item.Key] = infofloContactHeader;
+                dictionary[item.Key] = new InfoFloCustomerSyncHeader { ContactSyncHeader = item.Value };
                 _customerTypeCacheService.Set(item.Key.ToString(), CustomerType.Contact);
             }
 
@@ -56,8 +55,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             // company header overwrites the entry and its cached type becomes Company.
             foreach (var item in companies)
             {
-                var infofloCompanyHeader = new InfoFloCustomerSyncHeader { CompanySyncHeader = item.Value };
-                dictionary[item.Key] = infofloCompanyHeader;
+                dictionary[item.Key] = new InfoFloCustomerSyncHeader { CompanySyncHeader = item.Value };
                 _customerTypeCacheService.Set(item.Key.ToString(), CustomerType.Company);
             }
 

@@ -23,8 +23,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// </summary>
         public void InitService(Guid userId, IList<Guid> categoryIds, Guid defaultCategoryId)
         {
-            var relatedCategories = _categoryService.LoadCategoriesIncludeChild(userId, new HashSet<Guid>(categoryIds));
-            _relatedCategories = relatedCategories;
+            _relatedCategories = _categoryService.LoadCategoriesIncludeChild(userId, new HashSet<Guid>(categoryIds));
             _defaultCategoryId = defaultCategoryId;
         }
 

@@ -1013,13 +1013,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
             if(infoFloCustomer.CustomerType == CustomerType.Company)
             {
-                var customer = ConvertInfoFloToQuickBooks(infoFloCustomer.Company, isQuickBooksDesktop, quickBooksCustomer);
-                return customer;
+                return ConvertInfoFloToQuickBooks(infoFloCustomer.Company, isQuickBooksDesktop, quickBooksCustomer);
             }
             else if (infoFloCustomer.CustomerType == CustomerType.Contact)
             {
-                var customer = ConvertInfoFloToQuickBooks(infoFloCustomer.Contact, isQuickBooksDesktop, quickBooksCustomer);
-                return customer;
+                return ConvertInfoFloToQuickBooks(infoFloCustomer.Contact, isQuickBooksDesktop, quickBooksCustomer);
             }
             else
             {

@@ -366,9 +366,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 return input;
             }
 
-            var result = input?.Substring(0, Math.Min(input.Length, maxLength));
-
-            return result;
+            return input?.Substring(0, Math.Min(input.Length, maxLength));
         }
 
         public void Dispose()
