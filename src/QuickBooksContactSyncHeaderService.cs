@@ -81,10 +81,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             {
                 // Only headers whose wrapped header is an InfoFloCustomerSyncHeader are sorted by
                 // type; every other header stays on the normal add path.
-                if ((header.InfoFloSyncHeader as QuickBooksEntityHeader<Guid>)?.SyncHeader is InfoFloCustomerSyncHeader contact)
+                if ((header.InfoFloSyncHeader as QuickBooksEntityHeader<Guid>)?.SyncHeader is InfoFloCustomerSyncHeader customerHeader)
                 {
                     // Suppliers leave the customer add list and go to the separate transfer list.
-                    if (contact.CustomerType == CustomerType.VENDOR)
+                    if (customerHeader.CustomerType == CustomerType.VENDOR)
                     {
                         quickbooksTransferListForVendor.Add(header);
                     }

@@ -124,8 +124,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             if (m_isUseDistinction)
             {
-                CustomerType entityType = GetQuickBooksCustomerType(quickBooksSyncHeader);
-                switch (entityType)
+                CustomerType customerType = GetQuickBooksCustomerType(quickBooksSyncHeader);
+                switch (customerType)
                 {
                     case CustomerType.Contact:
                     {
