@@ -904,7 +904,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// This builds the same shape as AssignPhoneNumber, but as a new instance with the given
         /// default flag.
         /// </summary>
-        private Property.PhoneNumber CreatePhoneType(string freeFormNumber, string label, bool defaultPhone = false)
+        private Property.PhoneNumber CreatePhoneNumber(string freeFormNumber, string label, bool defaultPhone = false)
         {
             var phone = new Property.PhoneNumber()
             {
@@ -1171,7 +1171,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                         // A newly created number becomes the default only if no earlier number is
                         // already the default. The same rule applies to the alternate, mobile and
                         // fax numbers that follow.
-                        findPhoneExist = CreatePhoneType(phone, SyncConstant.PhoneType.BusinessLabel, !existDefault);
+                        findPhoneExist = CreatePhoneNumber(phone, SyncConstant.PhoneType.BusinessLabel, !existDefault);
                         contactLong.PhoneNumbers.Add(findPhoneExist);
                     }
                     existDefault = true;
@@ -1208,7 +1208,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     }
                     else
                     {
-                        findPhoneExist = CreatePhoneType(altPhone, SyncConstant.PhoneType.HomeLabel, !existDefault);
+                        findPhoneExist = CreatePhoneNumber(altPhone, SyncConstant.PhoneType.HomeLabel, !existDefault);
                         contactLong.PhoneNumbers.Add(findPhoneExist);
                     }
                     existDefault = true;
@@ -1247,7 +1247,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                         }
                         else
                         {
-                            findPhoneExist = CreatePhoneType(mobile, SyncConstant.PhoneType.MobileLabel, !existDefault);
+                            findPhoneExist = CreatePhoneNumber(mobile, SyncConstant.PhoneType.MobileLabel, !existDefault);
                             // Only numbers created from the QuickBooks mobile slot are flagged for
                             // SMS. Relabelled existing numbers keep their flag.
                             findPhoneExist.IsSupportSMS = true;
@@ -1285,7 +1285,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     }
                     else
                     {
-                        findPhoneExist = CreatePhoneType(fax, SyncConstant.PhoneType.FaxLabel, !existDefault);
+                        findPhoneExist = CreatePhoneNumber(fax, SyncConstant.PhoneType.FaxLabel, !existDefault);
                         contactLong.PhoneNumbers.Add(findPhoneExist);
                     }
                 }
@@ -1538,7 +1538,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                         // A newly created number becomes the default only if no earlier number is
                         // already the default. The same rule applies to the alternate, mobile and
                         // fax numbers that follow.
-                        findPhoneExist = CreatePhoneType(phone, SyncConstant.PhoneType.BusinessLabel, !existDefault);
+                        findPhoneExist = CreatePhoneNumber(phone, SyncConstant.PhoneType.BusinessLabel, !existDefault);
                         companyLong.PhoneNumbers.Add(findPhoneExist);
                     }
                     existDefault = true;
@@ -1575,7 +1575,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     }
                     else
                     {
-                        findPhoneExist = CreatePhoneType(altPhone, SyncConstant.PhoneType.HomeLabel, !existDefault);
+                        findPhoneExist = CreatePhoneNumber(altPhone, SyncConstant.PhoneType.HomeLabel, !existDefault);
                         companyLong.PhoneNumbers.Add(findPhoneExist);
                     }
                     existDefault = true;
@@ -1614,7 +1614,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                         }
                         else
                         {
-                            findPhoneExist = CreatePhoneType(mobile, SyncConstant.PhoneType.MobileLabel, !existDefault);
+                            findPhoneExist = CreatePhoneNumber(mobile, SyncConstant.PhoneType.MobileLabel, !existDefault);
                             // Only numbers created from the QuickBooks mobile slot are flagged for
                             // SMS. Relabelled existing numbers keep their flag.
                             findPhoneExist.IsSupportSMS = true;
@@ -1652,7 +1652,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     }
                     else
                     {
-                        findPhoneExist = CreatePhoneType(fax, SyncConstant.PhoneType.FaxLabel, !existDefault);
+                        findPhoneExist = CreatePhoneNumber(fax, SyncConstant.PhoneType.FaxLabel, !existDefault);
                         companyLong.PhoneNumbers.Add(findPhoneExist);
                     }
                 }
