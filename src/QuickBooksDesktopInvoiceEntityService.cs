@@ -10,10 +10,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
     using System.Collections.Generic;
     using System.Threading.Tasks;
 
-    using SaleTermAgent = Intuit.Ipp.Data.Term;
-    using InvoiceItemAgent = Intuit.Ipp.Data.Item;
-    using TaxCodeAgent = Intuit.Ipp.Data.TaxCode;
-
     /// <summary>
     /// Maps invoices and estimates between the agent's HTTP format and SDK entities. Deleting, and
     /// loading headers by id, are not supported.
@@ -218,13 +214,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			throw new System.NotSupportedException();
 		}
 
-		public IList<InvoiceItemAgent> LoadAllInvoiceItem()
+		public IList<Item> LoadAllInvoiceItem()
 		{
 			// Always returns an empty list.
-			return new List<InvoiceItemAgent>();
+			return new List<Item>();
 		}
 
-		public IList<TaxCodeAgent> LoadAllTaxCode()
+		public IList<TaxCode> LoadAllTaxCode()
 		{
 			using (var response = this.httpClient.GetAsync("TaxCode").GetAwaiter().GetResult())
 			{
@@ -233,11 +229,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				// Only active tax codes are returned. The call blocks on the async HTTP methods.
 				var result = response.Content.ReadAsAsync<JToken>().GetAwaiter().GetResult().ToObject<List<QuickBooksSaleTaxCodeAgent>>().Where(m => m.IsActive).ToList();
 
-				var returnResult = new List<TaxCodeAgent>();
+				var returnResult = new List<TaxCode>();
 
 				foreach (var item in result)
 				{
-					var taxCode = new TaxCodeAgent();
+					var taxCode = new TaxCode();
 
 					// The agent's tax code text becomes the name. Only name and id are carried
 					// over.
@@ -251,13 +247,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			}
 		}
 
-		public IList<SaleTermAgent> LoadAllInvoiceTerm()
+		public IList<Term> LoadAllInvoiceTerm()
 		{
 			// Always returns an empty list.
-			return new List<SaleTermAgent>();
+			return new List<Term>();
 		}
 
-		public Task<SaleTermAgent> GetTerm(string id)
+		public Task<Term> GetTerm(string id)
 		{
 			return null;
 		}
