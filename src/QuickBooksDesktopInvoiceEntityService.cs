@@ -370,65 +370,65 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			return esimateInvoice;
 		}
 
-		private QuickBooksInvoiceAgent BuildEntityToAgentInvoice(QuickBooksInvoice Entity)
+		private QuickBooksInvoiceAgent BuildEntityToAgentInvoice(QuickBooksInvoice quickBooksInvoice)
 		{
-			var Estimate = Entity.Entity;
+			var salesTransaction = quickBooksInvoice.Entity;
 
 			var result = new QuickBooksInvoiceAgent();
 
-			result.Id = Estimate.Id;
-			result.InvoiceType = Entity.InvoiceType;
+			result.Id = salesTransaction.Id;
+			result.InvoiceType = quickBooksInvoice.InvoiceType;
 
 			// Metadata is optional. Without it, the created and modified times stay at their
 			// defaults.
-			if (Estimate.MetaData != null)
+			if (salesTransaction.MetaData != null)
 			{
-				result.CreatedOn = Estimate.MetaData.CreateTime;
-				result.ModifiedOn = Estimate.MetaData.LastUpdatedTime;
+				result.CreatedOn = salesTransaction.MetaData.CreateTime;
+				result.ModifiedOn = salesTransaction.MetaData.LastUpdatedTime;
 			}
 
 			// CustomerRef and Line must be non-null on the entity, or this throws.
-			result.ContactId = Estimate.CustomerRef.Value;
-			result.Name = Estimate.CustomerRef.name;
+			result.ContactId = salesTransaction.CustomerRef.Value;
+			result.Name = salesTransaction.CustomerRef.name;
 
-			result.Date = Estimate.TxnDate;
+			result.Date = salesTransaction.TxnDate;
 
-			result.DueDate = Estimate.DueDate;
-			result.Memo = Estimate.PrivateNote;
+			result.DueDate = salesTransaction.DueDate;
+			result.Memo = salesTransaction.PrivateNote;
 
-			if (Estimate.BillAddr != null)
+			if (salesTransaction.BillAddr != null)
 			{
-				result.BillAddrLine1 = Estimate.BillAddr.Line1;
-				result.BillAddrLine2 = Estimate.BillAddr.Line2;
-				result.BillAddrLine3 = Estimate.BillAddr.Line3;
-				result.BillAddrLine4 = Estimate.BillAddr.Line4;
-				result.BillAddrLine5 = Estimate.BillAddr.Line5;
-				result.BillAddrCity = Estimate.BillAddr.City;
-				result.BillAddrCountry = Estimate.BillAddr.Country;
-				result.BillAddrCountrySubDivisionCode = Estimate.BillAddr.CountrySubDivisionCode;
-				result.BillAddrPostalCode = Estimate.BillAddr.PostalCode;
-				result.BillAddrNote = Estimate.BillAddr.Note;
+				result.BillAddrLine1 = salesTransaction.BillAddr.Line1;
+				result.BillAddrLine2 = salesTransaction.BillAddr.Line2;
+				result.BillAddrLine3 = salesTransaction.BillAddr.Line3;
+				result.BillAddrLine4 = salesTransaction.BillAddr.Line4;
+				result.BillAddrLine5 = salesTransaction.BillAddr.Line5;
+				result.BillAddrCity = salesTransaction.BillAddr.City;
+				result.BillAddrCountry = salesTransaction.BillAddr.Country;
+				result.BillAddrCountrySubDivisionCode = salesTransaction.BillAddr.CountrySubDivisionCode;
+				result.BillAddrPostalCode = salesTransaction.BillAddr.PostalCode;
+				result.BillAddrNote = salesTransaction.BillAddr.Note;
 			}
 
-			if (Estimate.ShipAddr != null)
+			if (salesTransaction.ShipAddr != null)
 			{
-				result.ShipAddrLine1 = Estimate.ShipAddr.Line1;
-				result.ShipAddrLine2 = Estimate.ShipAddr.Line2;
-				result.ShipAddrLine3 = Estimate.ShipAddr.Line3;
-				result.ShipAddrLine4 = Estimate.ShipAddr.Line4;
-				result.ShipAddrLine5 = Estimate.ShipAddr.Line5;
-				result.ShipAddrCity = Estimate.ShipAddr.City;
-				result.ShipAddrCountry = Estimate.ShipAddr.Country;
-				result.ShipAddrCountrySubDivisionCode = Estimate.ShipAddr.CountrySubDivisionCode;
-				result.ShipAddrPostalCode = Estimate.ShipAddr.PostalCode;
-				result.ShipAddrNote = Estimate.ShipAddr.Note;
+				result.ShipAddrLine1 = salesTransaction.ShipAddr.Line1;
+				result.ShipAddrLine2 = salesTransaction.ShipAddr.Line2;
+				result.ShipAddrLine3 = salesTransaction.ShipAddr.Line3;
+				result.ShipAddrLine4 = salesTransaction.ShipAddr.Line4;
+				result.ShipAddrLine5 = salesTransaction.ShipAddr.Line5;
+				result.ShipAddrCity = salesTransaction.ShipAddr.City;
+				result.ShipAddrCountry = salesTransaction.ShipAddr.Country;
+				result.ShipAddrCountrySubDivisionCode = salesTransaction.ShipAddr.CountrySubDivisionCode;
+				result.ShipAddrPostalCode = salesTransaction.ShipAddr.PostalCode;
+				result.ShipAddrNote = salesTransaction.ShipAddr.Note;
 			}
 
-			result.InvoiceNumber = Estimate.DocNumber;
+			result.InvoiceNumber = salesTransaction.DocNumber;
 
 			result.Line = new List<QuickBooksLineAgent>();
 
-			foreach (var item in Estimate.Line)
+			foreach (var item in salesTransaction.Line)
 			{
 				var line = new QuickBooksLineAgent()
 				{
@@ -452,15 +452,15 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 						// The unit price travels in the detail's AnyIntuitObject slot, so it is
 						// read back through its string form. A missing or non-numeric value
 						// becomes zero, and "12.50" parses to 12.50.
-						var unitPrice = (SalesItemLineDetail)item.AnyIntuitObject;
+						var salesItemLineDetail = (SalesItemLineDetail)item.AnyIntuitObject;
 
-						if (unitPrice.AnyIntuitObject == null)
+						if (salesItemLineDetail.AnyIntuitObject == null)
 						{
 							line.Price = decimal.Zero;
 						}
 						else
 						{
-							line.Price = decimal.TryParse(unitPrice.AnyIntuitObject.ToString(), out var price) ? price : decimal.Zero;
+							line.Price = decimal.TryParse(salesItemLineDetail.AnyIntuitObject.ToString(), out var price) ? price : decimal.Zero;
 						}
 						break;
 					case LineDetailTypeEnum.DiscountLineDetail:
@@ -475,19 +475,19 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				result.Line.Add(line);
 			}
 
-			if (Estimate.SalesTermRef != null)
+			if (salesTransaction.SalesTermRef != null)
 			{
-				result.TermName = Estimate.SalesTermRef.name;
+				result.TermName = salesTransaction.SalesTermRef.name;
 			}
 
-			result.Total = Estimate.TotalAmt;
+			result.Total = salesTransaction.TotalAmt;
 
 			result.Payments = new List<QuickBooksPaymentAgent>();
 
 			// Payments must be non-null, and every payment needs at least one line with at least
 			// one linked transaction and non-null method and customer refs. Otherwise the indexing
 			// or member access throws.
-			foreach (var item in Entity.Payments)
+			foreach (var item in quickBooksInvoice.Payments)
 			{
 				var p = new QuickBooksPaymentAgent();
 				p.Id = item.Id;
