@@ -839,17 +839,17 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				Payment currentPayment = quickBooksInvoice.Payments[i];
 
 				// Exact same payment method can use update
-				InvoicePayment infoFloPaymentMethod = null;
+				InvoicePayment infoFloPayment = null;
 
 				// A null Payments list on an existing CRM invoice throws here.
 				if (invoiceBase.Payments.Count > i)
 				{
-					infoFloPaymentMethod = invoiceBase.Payments[i];
+					infoFloPayment = invoiceBase.Payments[i];
 				}
 
-				infoFloPaymentMethod = ConvertFromQuickBooksToInvoicePayment(currentPayment, infoFloPaymentMethod);
+				infoFloPayment = ConvertFromQuickBooksToInvoicePayment(currentPayment, infoFloPayment);
 
-				if (infoFloPaymentMethod == null)
+				if (infoFloPayment == null)
 				{
 					string errorMsg = LocalizationMessages.InvoicePaymentMethodParseFail;
 					Logger.LogError(LocalizationMessages.SyncTaskError, ConvertDetailsToString(quickBooksInvoice),
@@ -859,11 +859,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 				if (invoiceBase.Payments.Count > i)
 				{
-					invoiceBase.Payments[i] = infoFloPaymentMethod;
+					invoiceBase.Payments[i] = infoFloPayment;
 				}
 				else
 				{
-					invoiceBase.Payments.Add(infoFloPaymentMethod);
+					invoiceBase.Payments.Add(infoFloPayment);
 				}
 			}
 
@@ -878,14 +878,14 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 		///     转换Quickbooks账户充值支付方式到Infoflo账户充值支付方式
 		/// </summary>
 		/// <param name="quickBooksPayment">Quickbooks账户充值</param>
-		/// <param name="infoFloPaymentMethod">保存</param>
+		/// <param name="infoFloPayment">保存</param>
 		/// <returns>Infoflo账户充值支付方式</returns>
 		private InvoicePayment ConvertFromQuickBooksToInvoicePayment(Payment quickBooksPayment,
-			InvoicePayment infoFloPaymentMethod = null)
+			InvoicePayment infoFloPayment = null)
 		{
-			if (infoFloPaymentMethod == null)
+			if (infoFloPayment == null)
 			{
-				infoFloPaymentMethod = new InvoicePayment();
+				infoFloPayment = new InvoicePayment();
 			}
 
 			// Lines can only be used for one payment
@@ -910,16 +910,16 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				}
 			}
 
-			infoFloPaymentMethod.Amount = quickBooksPaymentLine.Amount;
-			infoFloPaymentMethod.Date = quickBooksPayment.TxnDate;
-			infoFloPaymentMethod.Description = LocalizationMessages.PaymentDescription;
+			infoFloPayment.Amount = quickBooksPaymentLine.Amount;
+			infoFloPayment.Date = quickBooksPayment.TxnDate;
+			infoFloPayment.Description = LocalizationMessages.PaymentDescription;
 
 			// QBO processing - reverse query QBO payment method naming
 			string qboPaymentMethodName = "";
 			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
 			{
-				string qbpPaymentMethodRef = quickBooksPayment.PaymentMethodRef?.Value;
-				if (qbpPaymentMethodRef != null)
+				string qboPaymentMethodRef = quickBooksPayment.PaymentMethodRef?.Value;
+				if (qboPaymentMethodRef != null)
 				{
 					// The Online payment method list is loaded once per run, and only its first
 					// 100 entries. A method beyond that is reported as not found.
@@ -931,11 +931,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					}
 
 					PaymentMethod qboPaymentMethod =
-						_quickBooksPaymentMethodList.FirstOrDefault(e => e.Id == qbpPaymentMethodRef);
+						_quickBooksPaymentMethodList.FirstOrDefault(e => e.Id == qboPaymentMethodRef);
 
 					if (qboPaymentMethod == null)
 					{
-						string errorMsg = $"{LocalizationMessages.PaymentMethodError}{qbpPaymentMethodRef}";
+						string errorMsg = $"{LocalizationMessages.PaymentMethodError}{qboPaymentMethodRef}";
 						Logger.LogError(LocalizationMessages.PaymentSyncTaskError, ConvertDetailsToString(quickBooksPayment),
 							errorMsg);
 						throw new ApplicationException(errorMsg);
@@ -971,19 +971,19 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					.Data;
 			}
 
-			InvoicePaymentMethod ifPaymentMethod = _infoFloQuickBooksPaymentMethodList.FirstOrDefault(e =>
+			InvoicePaymentMethod infoFloPaymentMethod = _infoFloQuickBooksPaymentMethodList.FirstOrDefault(e =>
 				e.Name.EqualsInvariant(qboPaymentMethodName));
 
-			if (ifPaymentMethod == null)
+			if (infoFloPaymentMethod == null)
 			{
 				string errorMsg = $"{LocalizationMessages.PaymentMethodNotFoundByName}{qboPaymentMethodName}";
 				Logger.LogError(LocalizationMessages.PaymentSyncTaskError, ConvertDetailsToString(quickBooksPayment), errorMsg);
 				throw new ApplicationException(errorMsg);
 			}
 
-			infoFloPaymentMethod.PaymentMethod = ifPaymentMethod;
+			infoFloPayment.PaymentMethod = infoFloPaymentMethod;
 
-			return infoFloPaymentMethod;
+			return infoFloPayment;
 		}
 
 		/// <summary>
