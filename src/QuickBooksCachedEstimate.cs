@@ -35,7 +35,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             // Assigning text replaces Entity with a fresh deserialized estimate.
             set {
                 var serializer = new JsonObjectSerializer();
-                Entity = (Estimate)serializer.Deserialize<Estimate>(value);
+                Entity = serializer.Deserialize<Estimate>(value);
             }
         }
     }

@@ -39,7 +39,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             set
             {
                 var serializer = new JsonObjectSerializer();
-                this.Entity = (Invoice)serializer.Deserialize<Invoice>(value);
+                this.Entity = serializer.Deserialize<Invoice>(value);
             }
         }
         private string invoiceNumber;

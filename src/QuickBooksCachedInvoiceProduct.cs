@@ -57,7 +57,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             {
                 JsonObjectSerializer jsonSerializer = new JsonObjectSerializer();
                 // Setting this replaces Entity with a new Item parsed from the JSON.
-                this.Entity = (Item)jsonSerializer.Deserialize<Item>(value);
+                this.Entity = jsonSerializer.Deserialize<Item>(value);
             }
         }
 

@@ -77,9 +77,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         public async Task<QuickBooksInvoiceProduct> Save(QuickBooksInvoiceProduct quickBooksInvoiceProduct)
         {
-            // The as cast gives null when Entity is not an Item, and the converter then reads Id
-            // from null and throws.
-            var invoiceProduct = ConvertToQuickBooksInvoiceProductAgent(quickBooksInvoiceProduct.Entity as Item);
+            // A null Entity makes the converter read Id from null and throw.
+            var invoiceProduct = ConvertToQuickBooksInvoiceProductAgent(quickBooksInvoiceProduct.Entity);
             using (var response = await httpClient.PostAsJsonAsync("invoice-product", invoiceProduct))
             {
                 response.EnsureSuccessResponse();
@@ -99,7 +98,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         public async Task<QuickBooksInvoiceProduct> Update(QuickBooksInvoiceProduct quickBooksInvoiceProduct)
         {
-            var invoiceProduct = ConvertToQuickBooksInvoiceProductAgent(quickBooksInvoiceProduct.Entity as Item);
+            var invoiceProduct = ConvertToQuickBooksInvoiceProductAgent(quickBooksInvoiceProduct.Entity);
             // Uses the same path as Save, and only the HTTP verb tells the agent to update instead
             // of create.
             using (var response = await httpClient.PutAsJsonAsync("invoice-product", invoiceProduct))
