@@ -50,8 +50,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             {
                 // Serializes on every read, so each get builds a fresh string.
                 JsonObjectSerializer jsonSerializer = new JsonObjectSerializer();
-                string jsonString = jsonSerializer.Serialize(Entity);
-                return jsonString;
+                return jsonSerializer.Serialize(Entity);
             }
             set
             {

@@ -42,9 +42,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				response.EnsureSuccessResponse();
 
 				// Reading into a JToken first lets Json.NET convert the array to the header list.
-				var results = (await response.Content.ReadAsAsync<JToken>()).ToObject<List<QuickBooksInvoiceHeader>>();
-
-				return results;
+				return (await response.Content.ReadAsAsync<JToken>()).ToObject<List<QuickBooksInvoiceHeader>>();
 			}
 		}
 
@@ -75,17 +73,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				{
 					case InvoiceType.Estimate:
 						{
-							var estimate = new Estimate();
-
-							invoiceResult.Estimate = (Estimate)BuildAgentToEntityInvoice(result, estimate);
+							invoiceResult.Estimate = (Estimate)BuildAgentToEntityInvoice(result, new Estimate());
 
 							break;
 						}
 					case InvoiceType.Invoice:
 						{
-							var invoice = new Intuit.Ipp.Data.Invoice();
-
-							invoiceResult.Invoice = (Intuit.Ipp.Data.Invoice)BuildAgentToEntityInvoice(result, invoice);
+							invoiceResult.Invoice = (Intuit.Ipp.Data.Invoice)BuildAgentToEntityInvoice(result, new Intuit.Ipp.Data.Invoice());
 
 							break;
 						}
@@ -160,13 +154,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 				if (result.InvoiceType == InvoiceType.Estimate)
 				{
-					var quickBooksEstimate = new Estimate();
-					quickBooksInvoice.Estimate = (Estimate)BuildAgentToEntityInvoice(result, quickBooksEstimate);
+					quickBooksInvoice.Estimate = (Estimate)BuildAgentToEntityInvoice(result, new Estimate());
 				}
 				else if (result.InvoiceType == InvoiceType.Invoice)
 				{
-					var quickBooksInvoiceEntity = new Intuit.Ipp.Data.Invoice();
-					quickBooksInvoice.Invoice = (Intuit.Ipp.Data.Invoice)BuildAgentToEntityInvoice(result, quickBooksInvoiceEntity);
+					quickBooksInvoice.Invoice = (Intuit.Ipp.Data.Invoice)BuildAgentToEntityInvoice(result, new Intuit.Ipp.Data.Invoice());
 				}
 
 				quickBooksInvoice.Timestamp = result.ModifiedOn;
@@ -194,13 +186,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 				if (result.InvoiceType == InvoiceType.Estimate)
 				{
-					var quickBooksEstimate = new Estimate();
-					quickBooksInvoice.Estimate = (Estimate)BuildAgentToEntityInvoice(result, quickBooksEstimate);
+					quickBooksInvoice.Estimate = (Estimate)BuildAgentToEntityInvoice(result, new Estimate());
 				}
 				else if (result.InvoiceType == InvoiceType.Invoice)
 				{
-					var quickBooksInvoiceEntity = new Intuit.Ipp.Data.Invoice();
-					quickBooksInvoice.Invoice = (Intuit.Ipp.Data.Invoice)BuildAgentToEntityInvoice(result, quickBooksInvoiceEntity);
+					quickBooksInvoice.Invoice = (Intuit.Ipp.Data.Invoice)BuildAgentToEntityInvoice(result, new Intuit.Ipp.Data.Invoice());
 				}
 
 				quickBooksInvoice.Timestamp = result.ModifiedOn;

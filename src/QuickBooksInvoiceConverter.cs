@@ -1501,8 +1501,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 			// The percent is applied to SubTotal, as GetDiscountPercent divides by it, e.g. 10
 			// percent of a SubTotal of 250 gives 10 / 100 * 250 = 25.
-			decimal total = invoiceBase.SubTotal;
-			return invoiceBase.Discount.Value / 100 * total;
+			return invoiceBase.Discount.Value / 100 * invoiceBase.SubTotal;
 		}
 
 		/// <summary>

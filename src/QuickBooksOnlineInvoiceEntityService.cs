@@ -231,10 +231,9 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public IList<Term> LoadAllInvoiceTerm()
         {
             this.EnsureAuthorized();
-            var term = new Term();
             // Only the first page of up to 100 terms is requested, starting at position 1; terms
             // beyond that are not returned.
-            return Helper.FindAll<Term>(this.ServiceContext, term, 1, 100);
+            return Helper.FindAll<Term>(this.ServiceContext, new Term(), 1, 100);
         }
 
         public async Task<Term> GetTerm(string id)
@@ -245,14 +244,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 return null;
             }
 
-            var task = System.Threading.Tasks.Task.Run(() =>
+            return await System.Threading.Tasks.Task.Run(() =>
             {
                 this.EnsureAuthorized();
-                var term = new Term() { Id = id };
-                return this.DataService.FindById<Term>(term);
+                return this.DataService.FindById<Term>(new Term() { Id = id });
             });
-
-            return await task;
         }
 
         /// <summary>
@@ -262,7 +258,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// </summary>
         public async Task<QuickBooksInvoice> Get(string id)
         {
-            var task = System.Threading.Tasks.Task.Run(async () =>
+            return await System.Threading.Tasks.Task.Run(async () =>
             {
                 this.EnsureAuthorized();
                 QuickBooksInvoice quickBooksInvoice = new QuickBooksInvoice();
@@ -307,8 +303,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
                 return null;
             });
-
-            return await task;
         }
 
         /// <summary>
@@ -422,8 +416,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     paymentResult = await m_quickBooksOnlineInvoicePaymentEntityService.Update(childEntity);
                 }
 
-                var result = paymentResult?.Entity;
-                invoicePayment = result;
+                invoicePayment = paymentResult?.Entity;
             }
 
             // Removals run only after every kept payment has been saved or updated.
@@ -464,28 +457,23 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public IList<Item> LoadAllInvoiceItem()
         {
             this.EnsureAuthorized();
-            var invoiceItem = new Item();
             // Only the first 100 items are fetched, and the type filter runs on that page, so
             // fewer than 100 may come back even when more sellable items exist.
-            var items = Helper.FindAll<Item>(this.ServiceContext, invoiceItem, 1, 100)
+            return Helper.FindAll<Item>(this.ServiceContext, new Item(), 1, 100)
                 .Where(e => (e.Type == ItemTypeEnum.Service 
                     || e.Type == ItemTypeEnum.NonInventory
                     || e.Type == ItemTypeEnum.Group))
                 .ToList();
-            return items;
         }
 
         public IList<TaxCode> LoadAllTaxCode()
         {
             this.EnsureAuthorized();
-            var invoiceTaxCode = new TaxCode();
             // Inactive codes are filtered out after paging, so active codes past the first 100
             // records are not returned.
-            var items = Helper.FindAll<TaxCode>(this.ServiceContext, invoiceTaxCode, 1, 100)
+            return Helper.FindAll<TaxCode>(this.ServiceContext, new TaxCode(), 1, 100)
                 .Where(e => e.Active)
                 .ToList();
-
-            return items;
         }
 
         public TaxCode FindOrAdd(TaxCode taxCode)

@@ -28,8 +28,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public IDictionary<Guid, InvoiceSyncHeader> LoadAllHeaders(DateTime lastSyncedDateTime)
         {
             // Only invoices of the configured user are loaded.
-            var userId = config.UserId;
-            return _invoiceSyncHeaderService.LoadAll(userId, lastSyncedDateTime);
+            return _invoiceSyncHeaderService.LoadAll(config.UserId, lastSyncedDateTime);
         }
 
         public IDictionary<Guid, InvoiceSyncHeader> LoadAllHeaders(IList<Guid> idList)

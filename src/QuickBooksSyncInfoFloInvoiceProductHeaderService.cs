@@ -32,9 +32,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             Guid userId = _quickBooksSyncConfig.UserId;
 
-            var invoiceProductSyncHeaderDictionary = _invoiceProductSyncHeaderService.LoadAll(lastSyncedDateTime);
-
-            return invoiceProductSyncHeaderDictionary;
+            return _invoiceProductSyncHeaderService.LoadAll(lastSyncedDateTime);
         }
 
         /// <summary>

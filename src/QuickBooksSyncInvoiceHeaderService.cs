@@ -20,16 +20,14 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         public IDictionary<string, QuickBooksInvoiceHeader> LoadAllHeaders(System.DateTime lastSyncedDateTime)
         {
-            var loadAllHeaders = _quickBooksInvoiceEntityService.LoadAllHeaders(lastSyncedDateTime).GetAwaiter().GetResult();
             // ToDictionary throws if two headers share an id, so the remote list must hold unique
             // ids.
-            return loadAllHeaders.ToDictionary(x => x.Id);
+            return _quickBooksInvoiceEntityService.LoadAllHeaders(lastSyncedDateTime).GetAwaiter().GetResult().ToDictionary(x => x.Id);
         }
 
         public IDictionary<string, QuickBooksInvoiceHeader> LoadAllHeaders(IList<string> idList)
         {
-            var loadAllHeaders = _quickBooksInvoiceEntityService.LoadAllHeaders(idList).GetAwaiter().GetResult();
-            return loadAllHeaders.ToDictionary(x => x.Id);
+            return _quickBooksInvoiceEntityService.LoadAllHeaders(idList).GetAwaiter().GetResult().ToDictionary(x => x.Id);
         }
 
         /// <summary>
