@@ -643,12 +643,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 						UnitPrice = quickBooksDiscountLineByInvoice.Amount
 					};
 
-					var detailLine = quickBooksDiscountLineDetailByInvoice;
-
 					//Has classification
-					if (!string.IsNullOrWhiteSpace(detailLine.ClassRef?.name))
+					if (!string.IsNullOrWhiteSpace(quickBooksDiscountLineDetailByInvoice.ClassRef?.name))
 					{
-						infoFloInvoiceItem.Name = detailLine.ClassRef?.name;
+						infoFloInvoiceItem.Name = quickBooksDiscountLineDetailByInvoice.ClassRef?.name;
 					}
 					else
 					{
@@ -659,15 +657,15 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					}
 
 					//With tax
-					if (!string.IsNullOrWhiteSpace(detailLine.TaxCodeRef?.name))
+					if (!string.IsNullOrWhiteSpace(quickBooksDiscountLineDetailByInvoice.TaxCodeRef?.name))
 					{
 						Tax infoFloTax =
 							_taxInfoList.FirstOrDefault(e =>
-								e.Name.EqualsInvariant(detailLine.TaxCodeRef.name));
+								e.Name.EqualsInvariant(quickBooksDiscountLineDetailByInvoice.TaxCodeRef.name));
 						if (infoFloTax == null)
 						{
 							string errorMsg =
-								$"{LocalizationMessages.TaxCodeNotExistForInfoFlo}{detailLine.TaxCodeRef.name}{LocalizationMessages.TaxCodeNotExistForInfoFloPostfix}";
+								$"{LocalizationMessages.TaxCodeNotExistForInfoFlo}{quickBooksDiscountLineDetailByInvoice.TaxCodeRef.name}{LocalizationMessages.TaxCodeNotExistForInfoFloPostfix}";
 							Logger.LogError(LocalizationMessages.SyncTaskError,
 								ConvertDetailsToString(quickBooksInvoice), errorMsg);
 							throw new ApplicationException(errorMsg);
