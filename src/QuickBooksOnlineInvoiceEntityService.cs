@@ -115,13 +115,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                     // Payment headers carry only an invoice id, not a type, so the invoice key is
                     // tried before the estimate key; if both exist under the same id, the invoice
                     // wins.
-                    if (headers.TryGetValue(new QuickBooksInvoiceIdentifier(InvoiceType.Invoice, item.InvoiceId), out var m1))
+                    if (headers.TryGetValue(new QuickBooksInvoiceIdentifier(InvoiceType.Invoice, item.InvoiceId), out var invoiceHeader))
                     {
-                        header = m1;
+                        header = invoiceHeader;
                     }
-                    else if (headers.TryGetValue(new QuickBooksInvoiceIdentifier(InvoiceType.Estimate, item.InvoiceId), out var m2))
+                    else if (headers.TryGetValue(new QuickBooksInvoiceIdentifier(InvoiceType.Estimate, item.InvoiceId), out var estimateHeader))
                     {
-                        header = m2;
+                        header = estimateHeader;
                     }
 
                     // A payment can point at a document that was not itself modified after
