@@ -226,7 +226,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 		///     客户账户类型
 		/// </summary>
 		/// <returns>账户类型</returns>
-		private AccountType GetQuickbooksEntityType()
+		private AccountType GetQuickBooksAccountType()
 		{
 			// Any service that is not the Online interface is treated as Desktop. This includes a
 			// null service before Initialize.
@@ -261,7 +261,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			_infoFloQuickBooksContactDictionaryMatrix = null;
 			_infoFloQuickBooksCustomerDictionaryMatrix = null;
 
-			// GetQuickbooksEntityType and every QuickBooks lookup depend on this service.
+			// GetQuickBooksAccountType and every QuickBooks lookup depend on this service.
 			// Converting before Initialize fails on the null service.
 			quickBooksInvoiceEntityService = _quickBooksEntityServiceFactory.GetInvoiceService(syncConfig);
 		}
@@ -412,11 +412,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			if (_infoFloQuickBooksCustomerDictionaryMatrix == null)
 			{
 				IList<QuickBooksContactHeaderPair> contactHeaderPairList =
-					GetQuickbooksEntityType() == AccountType.QuickBooksDesktop
+					GetQuickBooksAccountType() == AccountType.QuickBooksDesktop
 						? _quickBooksDesktopContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType())
+							GetQuickBooksAccountType())
 						: _quickBooksOnlineContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType());
+							GetQuickBooksAccountType());
 				_infoFloQuickBooksCustomerDictionaryMatrix = new Dictionary<string, Guid>();
 				_infoFloQuickBooksContactDictionaryMatrix = new Dictionary<Guid, string>();
 				foreach (var contactHeaderPair in contactHeaderPairList)
@@ -541,7 +541,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					infoFloInvoiceItem.Name = detailLine.ItemRef?.name;
 
 					//Infoflo item tax， invoice tax placed in taxinvoiceitem
-					if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+					if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 					{
 						// On Online, line taxes are read only when the invoice applies tax at all.
 						// The tax code id is resolved to a name, which must match a CRM tax.
@@ -613,7 +613,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				// Online discounts become an invoice-level percentage or value discount. Desktop
 				// discounts become a negative-priced line item instead, matching how the outbound
 				// path writes them.
-				if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+				if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 				{
 					if (quickBooksDiscountLineDetailByInvoice.PercentBased)
 					{
@@ -703,7 +703,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			// Invoice deadline initialization
 			invoiceBase.Term = null;
 
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				if (!string.IsNullOrWhiteSpace(quickBooksInvoice.Entity.SalesTermRef?.Value))
 				{
@@ -895,7 +895,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			}
 
 			Line quickBooksPaymentLine = quickBooksPayment.Line[0];
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				// A null LinkedTxn gives null, which is not equal to 0, so only an empty array is
 				// rejected here. A payment with no link array at all passes.
@@ -914,7 +914,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 			// QBO processing - reverse query QBO payment method naming
 			string qboPaymentMethodName = "";
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				string qboPaymentMethodRef = quickBooksPayment.PaymentMethodRef?.Value;
 				if (qboPaymentMethodRef != null)
@@ -946,7 +946,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					qboPaymentMethodName = null;
 				}
 			}
-			else if (GetQuickbooksEntityType() == AccountType.QuickBooksDesktop)
+			else if (GetQuickBooksAccountType() == AccountType.QuickBooksDesktop)
 			{
 				// On Desktop the method is carried by name, not by id, so no list lookup is
 				// needed. PaymentMethodRef must not be null here.
@@ -1052,11 +1052,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			if (_infoFloQuickBooksCustomerDictionaryMatrix == null)
 			{
 				IList<QuickBooksContactHeaderPair> contactHeaderPairList =
-					GetQuickbooksEntityType() == AccountType.QuickBooksDesktop
+					GetQuickBooksAccountType() == AccountType.QuickBooksDesktop
 						? _quickBooksDesktopContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType())
+							GetQuickBooksAccountType())
 						: _quickBooksOnlineContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType());
+							GetQuickBooksAccountType());
 				_infoFloQuickBooksCustomerDictionaryMatrix = new Dictionary<string, Guid>();
 				_infoFloQuickBooksContactDictionaryMatrix = new Dictionary<Guid, string>();
 				foreach (var contactHeaderPair in contactHeaderPairList)
@@ -1197,7 +1197,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			{
 				Item quickBooksItem;
 				TaxCode quickBooksTaxCode = null;
-				if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+				if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 				{
 					// Online needs an existing item with exactly this name. Desktop sends the name
 					// with an empty id instead.
@@ -1264,7 +1264,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 						}
 					};
 
-					if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+					if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 					{
 						if (quickBooksTaxCode == null)
 						{
@@ -1307,7 +1307,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				}
 
 				// Negative items are discounts for QuickBooks Desktop
-				if (invoiceItem.UnitPrice < 0 && GetQuickbooksEntityType() == AccountType.QuickBooksDesktop)
+				if (invoiceItem.UnitPrice < 0 && GetQuickBooksAccountType() == AccountType.QuickBooksDesktop)
 				{
 					// The discount line reuses the current line number, so it shares its Id with
 					// no other line only because negative items skip the sales line.
@@ -1317,7 +1317,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			}
 
 			// Invoice discount
-			if (invoiceBase.Discount?.Value > 0 && GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (invoiceBase.Discount?.Value > 0 && GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				lineNumber++;
 				Line discountLine = new Line
@@ -1551,7 +1551,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				return quickBooksPayment;
 			}
 
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				// Online references the method by id, looked up by case-insensitive name from the
 				// first 100 QuickBooks methods.
