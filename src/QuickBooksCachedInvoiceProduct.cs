@@ -50,14 +50,13 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             {
                 // Serializes on every read, so each get builds a fresh string.
                 JsonObjectSerializer jsonSerializer = new JsonObjectSerializer();
-                string jsonString = jsonSerializer.Serialize(Entity);
-                return jsonString;
+                return jsonSerializer.Serialize(Entity);
             }
             set
             {
                 JsonObjectSerializer jsonSerializer = new JsonObjectSerializer();
                 // Setting this replaces Entity with a new Item parsed from the JSON.
-                this.Entity = (Item)jsonSerializer.Deserialize<Item>(value);
+                this.Entity = jsonSerializer.Deserialize<Item>(value);
             }
         }
 

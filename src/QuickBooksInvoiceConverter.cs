@@ -226,7 +226,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 		///     客户账户类型
 		/// </summary>
 		/// <returns>账户类型</returns>
-		private AccountType GetQuickbooksEntityType()
+		private AccountType GetQuickBooksAccountType()
 		{
 			// Any service that is not the Online interface is treated as Desktop. This includes a
 			// null service before Initialize.
@@ -261,7 +261,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			_infoFloQuickBooksContactDictionaryMatrix = null;
 			_infoFloQuickBooksCustomerDictionaryMatrix = null;
 
-			// GetQuickbooksEntityType and every QuickBooks lookup depend on this service.
+			// GetQuickBooksAccountType and every QuickBooks lookup depend on this service.
 			// Converting before Initialize fails on the null service.
 			quickBooksInvoiceEntityService = _quickBooksEntityServiceFactory.GetInvoiceService(syncConfig);
 		}
@@ -412,11 +412,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			if (_infoFloQuickBooksCustomerDictionaryMatrix == null)
 			{
 				IList<QuickBooksContactHeaderPair> contactHeaderPairList =
-					GetQuickbooksEntityType() == AccountType.QuickBooksDesktop
+					GetQuickBooksAccountType() == AccountType.QuickBooksDesktop
 						? _quickBooksDesktopContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType())
+							GetQuickBooksAccountType())
 						: _quickBooksOnlineContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType());
+							GetQuickBooksAccountType());
 				_infoFloQuickBooksCustomerDictionaryMatrix = new Dictionary<string, Guid>();
 				_infoFloQuickBooksContactDictionaryMatrix = new Dictionary<Guid, string>();
 				foreach (var contactHeaderPair in contactHeaderPairList)
@@ -541,7 +541,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					infoFloInvoiceItem.Name = detailLine.ItemRef?.name;
 
 					//Infoflo item tax， invoice tax placed in taxinvoiceitem
-					if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+					if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 					{
 						// On Online, line taxes are read only when the invoice applies tax at all.
 						// The tax code id is resolved to a name, which must match a CRM tax.
@@ -613,7 +613,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				// Online discounts become an invoice-level percentage or value discount. Desktop
 				// discounts become a negative-priced line item instead, matching how the outbound
 				// path writes them.
-				if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+				if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 				{
 					if (quickBooksDiscountLineDetailByInvoice.PercentBased)
 					{
@@ -643,12 +643,10 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 						UnitPrice = quickBooksDiscountLineByInvoice.Amount
 					};
 
-					var detailLine = quickBooksDiscountLineDetailByInvoice;
-
 					//Has classification
-					if (!string.IsNullOrWhiteSpace(detailLine.ClassRef?.name))
+					if (!string.IsNullOrWhiteSpace(quickBooksDiscountLineDetailByInvoice.ClassRef?.name))
 					{
-						infoFloInvoiceItem.Name = detailLine.ClassRef?.name;
+						infoFloInvoiceItem.Name = quickBooksDiscountLineDetailByInvoice.ClassRef?.name;
 					}
 					else
 					{
@@ -659,15 +657,15 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					}
 
 					//With tax
-					if (!string.IsNullOrWhiteSpace(detailLine.TaxCodeRef?.name))
+					if (!string.IsNullOrWhiteSpace(quickBooksDiscountLineDetailByInvoice.TaxCodeRef?.name))
 					{
 						Tax infoFloTax =
 							_taxInfoList.FirstOrDefault(e =>
-								e.Name.EqualsInvariant(detailLine.TaxCodeRef.name));
+								e.Name.EqualsInvariant(quickBooksDiscountLineDetailByInvoice.TaxCodeRef.name));
 						if (infoFloTax == null)
 						{
 							string errorMsg =
-								$"{LocalizationMessages.TaxCodeNotExistForInfoFlo}{detailLine.TaxCodeRef.name}{LocalizationMessages.TaxCodeNotExistForInfoFloPostfix}";
+								$"{LocalizationMessages.TaxCodeNotExistForInfoFlo}{quickBooksDiscountLineDetailByInvoice.TaxCodeRef.name}{LocalizationMessages.TaxCodeNotExistForInfoFloPostfix}";
 							Logger.LogError(LocalizationMessages.SyncTaskError,
 								ConvertDetailsToString(quickBooksInvoice), errorMsg);
 							throw new ApplicationException(errorMsg);
@@ -705,7 +703,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			// Invoice deadline initialization
 			invoiceBase.Term = null;
 
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				if (!string.IsNullOrWhiteSpace(quickBooksInvoice.Entity.SalesTermRef?.Value))
 				{
@@ -839,17 +837,17 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				Payment currentPayment = quickBooksInvoice.Payments[i];
 
 				// Exact same payment method can use update
-				InvoicePayment infoFloPaymentMethod = null;
+				InvoicePayment infoFloPayment = null;
 
 				// A null Payments list on an existing CRM invoice throws here.
 				if (invoiceBase.Payments.Count > i)
 				{
-					infoFloPaymentMethod = invoiceBase.Payments[i];
+					infoFloPayment = invoiceBase.Payments[i];
 				}
 
-				infoFloPaymentMethod = ConvertFromQuickBooksToInvoicePayment(currentPayment, infoFloPaymentMethod);
+				infoFloPayment = ConvertFromQuickBooksToInvoicePayment(currentPayment, infoFloPayment);
 
-				if (infoFloPaymentMethod == null)
+				if (infoFloPayment == null)
 				{
 					string errorMsg = LocalizationMessages.InvoicePaymentMethodParseFail;
 					Logger.LogError(LocalizationMessages.SyncTaskError, ConvertDetailsToString(quickBooksInvoice),
@@ -859,11 +857,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 				if (invoiceBase.Payments.Count > i)
 				{
-					invoiceBase.Payments[i] = infoFloPaymentMethod;
+					invoiceBase.Payments[i] = infoFloPayment;
 				}
 				else
 				{
-					invoiceBase.Payments.Add(infoFloPaymentMethod);
+					invoiceBase.Payments.Add(infoFloPayment);
 				}
 			}
 
@@ -878,14 +876,14 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 		///     转换Quickbooks账户充值支付方式到Infoflo账户充值支付方式
 		/// </summary>
 		/// <param name="quickBooksPayment">Quickbooks账户充值</param>
-		/// <param name="infoFloPaymentMethod">保存</param>
+		/// <param name="infoFloPayment">保存</param>
 		/// <returns>Infoflo账户充值支付方式</returns>
 		private InvoicePayment ConvertFromQuickBooksToInvoicePayment(Payment quickBooksPayment,
-			InvoicePayment infoFloPaymentMethod = null)
+			InvoicePayment infoFloPayment = null)
 		{
-			if (infoFloPaymentMethod == null)
+			if (infoFloPayment == null)
 			{
-				infoFloPaymentMethod = new InvoicePayment();
+				infoFloPayment = new InvoicePayment();
 			}
 
 			// Lines can only be used for one payment
@@ -897,7 +895,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			}
 
 			Line quickBooksPaymentLine = quickBooksPayment.Line[0];
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				// A null LinkedTxn gives null, which is not equal to 0, so only an empty array is
 				// rejected here. A payment with no link array at all passes.
@@ -910,16 +908,16 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				}
 			}
 
-			infoFloPaymentMethod.Amount = quickBooksPaymentLine.Amount;
-			infoFloPaymentMethod.Date = quickBooksPayment.TxnDate;
-			infoFloPaymentMethod.Description = LocalizationMessages.PaymentDescription;
+			infoFloPayment.Amount = quickBooksPaymentLine.Amount;
+			infoFloPayment.Date = quickBooksPayment.TxnDate;
+			infoFloPayment.Description = LocalizationMessages.PaymentDescription;
 
 			// QBO processing - reverse query QBO payment method naming
 			string qboPaymentMethodName = "";
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
-				string qbpPaymentMethodRef = quickBooksPayment.PaymentMethodRef?.Value;
-				if (qbpPaymentMethodRef != null)
+				string qboPaymentMethodRef = quickBooksPayment.PaymentMethodRef?.Value;
+				if (qboPaymentMethodRef != null)
 				{
 					// The Online payment method list is loaded once per run, and only its first
 					// 100 entries. A method beyond that is reported as not found.
@@ -931,11 +929,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					}
 
 					PaymentMethod qboPaymentMethod =
-						_quickBooksPaymentMethodList.FirstOrDefault(e => e.Id == qbpPaymentMethodRef);
+						_quickBooksPaymentMethodList.FirstOrDefault(e => e.Id == qboPaymentMethodRef);
 
 					if (qboPaymentMethod == null)
 					{
-						string errorMsg = $"{LocalizationMessages.PaymentMethodError}{qbpPaymentMethodRef}";
+						string errorMsg = $"{LocalizationMessages.PaymentMethodError}{qboPaymentMethodRef}";
 						Logger.LogError(LocalizationMessages.PaymentSyncTaskError, ConvertDetailsToString(quickBooksPayment),
 							errorMsg);
 						throw new ApplicationException(errorMsg);
@@ -948,7 +946,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					qboPaymentMethodName = null;
 				}
 			}
-			else if (GetQuickbooksEntityType() == AccountType.QuickBooksDesktop)
+			else if (GetQuickBooksAccountType() == AccountType.QuickBooksDesktop)
 			{
 				// On Desktop the method is carried by name, not by id, so no list lookup is
 				// needed. PaymentMethodRef must not be null here.
@@ -971,19 +969,19 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 					.Data;
 			}
 
-			InvoicePaymentMethod ifPaymentMethod = _infoFloQuickBooksPaymentMethodList.FirstOrDefault(e =>
+			InvoicePaymentMethod infoFloPaymentMethod = _infoFloQuickBooksPaymentMethodList.FirstOrDefault(e =>
 				e.Name.EqualsInvariant(qboPaymentMethodName));
 
-			if (ifPaymentMethod == null)
+			if (infoFloPaymentMethod == null)
 			{
 				string errorMsg = $"{LocalizationMessages.PaymentMethodNotFoundByName}{qboPaymentMethodName}";
 				Logger.LogError(LocalizationMessages.PaymentSyncTaskError, ConvertDetailsToString(quickBooksPayment), errorMsg);
 				throw new ApplicationException(errorMsg);
 			}
 
-			infoFloPaymentMethod.PaymentMethod = ifPaymentMethod;
+			infoFloPayment.PaymentMethod = infoFloPaymentMethod;
 
-			return infoFloPaymentMethod;
+			return infoFloPayment;
 		}
 
 		/// <summary>
@@ -1054,11 +1052,11 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			if (_infoFloQuickBooksCustomerDictionaryMatrix == null)
 			{
 				IList<QuickBooksContactHeaderPair> contactHeaderPairList =
-					GetQuickbooksEntityType() == AccountType.QuickBooksDesktop
+					GetQuickBooksAccountType() == AccountType.QuickBooksDesktop
 						? _quickBooksDesktopContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType())
+							GetQuickBooksAccountType())
 						: _quickBooksOnlineContactHeaderPairRepositoryService.LoadAllHeaderPairs(
-							GetQuickbooksEntityType());
+							GetQuickBooksAccountType());
 				_infoFloQuickBooksCustomerDictionaryMatrix = new Dictionary<string, Guid>();
 				_infoFloQuickBooksContactDictionaryMatrix = new Dictionary<Guid, string>();
 				foreach (var contactHeaderPair in contactHeaderPairList)
@@ -1199,7 +1197,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			{
 				Item quickBooksItem;
 				TaxCode quickBooksTaxCode = null;
-				if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+				if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 				{
 					// Online needs an existing item with exactly this name. Desktop sends the name
 					// with an empty id instead.
@@ -1266,7 +1264,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 						}
 					};
 
-					if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+					if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 					{
 						if (quickBooksTaxCode == null)
 						{
@@ -1309,7 +1307,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				}
 
 				// Negative items are discounts for QuickBooks Desktop
-				if (invoiceItem.UnitPrice < 0 && GetQuickbooksEntityType() == AccountType.QuickBooksDesktop)
+				if (invoiceItem.UnitPrice < 0 && GetQuickBooksAccountType() == AccountType.QuickBooksDesktop)
 				{
 					// The discount line reuses the current line number, so it shares its Id with
 					// no other line only because negative items skip the sales line.
@@ -1319,7 +1317,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 			}
 
 			// Invoice discount
-			if (invoiceBase.Discount?.Value > 0 && GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (invoiceBase.Discount?.Value > 0 && GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				lineNumber++;
 				Line discountLine = new Line
@@ -1501,8 +1499,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
 			// The percent is applied to SubTotal, as GetDiscountPercent divides by it, e.g. 10
 			// percent of a SubTotal of 250 gives 10 / 100 * 250 = 25.
-			decimal total = invoiceBase.SubTotal;
-			return invoiceBase.Discount.Value / 100 * total;
+			return invoiceBase.Discount.Value / 100 * invoiceBase.SubTotal;
 		}
 
 		/// <summary>
@@ -1554,7 +1551,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 				return quickBooksPayment;
 			}
 
-			if (GetQuickbooksEntityType() == AccountType.QuickBooksOnline)
+			if (GetQuickBooksAccountType() == AccountType.QuickBooksOnline)
 			{
 				// Online references the method by id, looked up by case-insensitive name from the
 				// first 100 QuickBooks methods.
