@@ -80,7 +80,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 // Assigning this replaces Entity outright; the cached name and e-mail fields are
                 // not refreshed from it here.
                 JsonObjectSerializer entitySerializer = new JsonObjectSerializer();
-                Entity = (Customer) entitySerializer.Deserialize<Customer>(value);
+                Entity = entitySerializer.Deserialize<Customer>(value);
             }
         }
     }
