@@ -119,7 +119,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         private static bool IsInConstructionQuote(Guid customerId)
         {
             using var access = Access.NewAccess(ContextHeaderType.FrameworkUserId.Name);
-            var constructionQuoteCustomerRelations = EntityRelationOps.LoadAllRelations(access, EntityType.CustomerContact, EntityType.CustomerContact, EntityRelationType.ConstructionQuoteCustomer);
+            var constructionQuoteCustomerRelations = EntityRelationOps.LoadAllRelations(access, EntityType.Contact, EntityType.Contact, EntityRelationType.ConstructionQuoteCustomer);
 
             ISet<Guid> customerIds = new HashSet<Guid>();
 
@@ -174,8 +174,8 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public void Delete(Guid contactId)
         {
             //  Although we no longer create a company-contact relation, it does not hurt to keep this code for backwards compatibility
-            if (!_entityRelationService.ListAllIds(EntityType.CustomerContact, contactId, EntityType.User, EntityRelationType.Company).Any()
-                && !_entityRelationService.ListAllIds(EntityType.CustomerContact, contactId, EntityType.CustomerContact, EntityRelationType.ConstructionQuoteCustomer).Any())
+            if (!_entityRelationService.ListAllIds(EntityType.Contact, contactId, EntityType.User, EntityRelationType.Company).Any()
+                && !_entityRelationService.ListAllIds(EntityType.Contact, contactId, EntityType.Contact, EntityRelationType.ConstructionQuoteCustomer).Any())
             {
                 _infoFloContactService.Delete(contactId);
             }
@@ -193,7 +193,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             }
 
             using var access = Access.NewAccess(ContextHeaderType.FrameworkUserId.Name);
-            var entity = EmailAddressOps.LoadAllEntitiesByEmailAddress(access, userId, emailAddress).FirstOrDefault(e => e.EntityType == EntityType.CustomerContact);
+            var entity = EmailAddressOps.LoadAllEntitiesByEmailAddress(access, userId, emailAddress).FirstOrDefault(e => e.EntityType == EntityType.Contact);
 
             if (entity != null)
             {

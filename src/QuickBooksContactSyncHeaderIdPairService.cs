@@ -27,7 +27,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
             // Any config that is not a QuickBooksDesktopConfig counts as online, so a new config
             // type would be treated as QBO.
-            _accountType = config is QuickBooksDesktopConfig ? AccountType.QBD : AccountType.QBO;
+            _accountType = config is QuickBooksDesktopConfig ? AccountType.QuickBooksDesktop : AccountType.QuickBooksOnline;
         }
 
         /// <summary>

@@ -19,6 +19,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// <summary>
         /// Fixed to QBD, so this repository only deals with desktop pairs.
         /// </summary>
-        protected override AccountType QuickBooksAccountType => AccountType.QBD;
+        protected override AccountType QuickBooksAccountType => AccountType.QuickBooksDesktop;
     }
 }

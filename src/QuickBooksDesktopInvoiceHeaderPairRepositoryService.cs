@@ -17,7 +17,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             // Filtering by account type keeps Online and Desktop pairs, which share one table,
             // apart.
-            return LoadAllHeaderPairs(AccountType.Desktop).ToList();
+            return LoadAllHeaderPairs(AccountType.QuickBooksDesktop).ToList();
         }
     }
 }

@@ -7,7 +7,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {
     /// <summary>
     /// Pair repository for Desktop accounts. It returns only the stored ID pairings tagged
-    /// AccountType.Desktop.
+    /// AccountType.QuickBooksDesktop.
     /// </summary>
     public class QuickBooksDesktopInvoiceProductHeaderPairRepositoryService : QuickBooksEntityHeaderPairRepositoryService<QuickBooksInvoiceProductHeaderPair>, IQuickBooksInvoiceProductHeaderPairRepositoryService
     {
@@ -20,7 +20,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// </summary>
         public override IList<QuickBooksInvoiceProductHeaderPair> LoadAllHeaderPairs()
         {
-            return LoadAllHeaderPairs(AccountType.Desktop).ToList();
+            return LoadAllHeaderPairs(AccountType.QuickBooksDesktop).ToList();
         }
     }
 }

@@ -22,7 +22,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             base.Initialize(config);
 
-            _accountType = config is QuickBooksDesktopConfig ? AccountType.Desktop : AccountType.Online;
+            _accountType = config is QuickBooksDesktopConfig ? AccountType.QuickBooksDesktop : AccountType.QuickBooksOnline;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         {
             base.Initialize(config);
             // Any config other than QuickBooksDesktopConfig is treated as Online.
-            accountType = config is QuickBooksDesktopConfig ? AccountType.Desktop : AccountType.Online;
+            accountType = config is QuickBooksDesktopConfig ? AccountType.QuickBooksDesktop : AccountType.QuickBooksOnline;
         }
 
         /// <summary>

@@ -148,7 +148,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
             {
                 projectLong.Project.DueDate = quickBooksJobAgent.ProjectedEndDate.Value;
             }
-            var customerId = _quickBooksContactHeaderPairRepositoryService.GetInfoFloId(quickBooksJobAgent.CustomerId, AccountType.QuickBooks);
+            var customerId = _quickBooksContactHeaderPairRepositoryService.GetInfoFloId(quickBooksJobAgent.CustomerId, AccountType.QuickBooksDesktop);
             // An empty id means the job's customer has no linked record, so member entities stay
             // unchanged.
             if (customerId != Guid.Empty)
@@ -167,7 +167,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                         }
                     }
                     else if(customer.CustomerType == CustomerType.Contact){
-                        var projectIndividualEntity = new Object.Entity(EntityType.Individual, customer.Contact.Contact.Id);
+                        var projectIndividualEntity = new Object.Entity(EntityType.Contact, customer.Contact.Contact.Id);
                         if (!projectLong.MemberEntities.Contains(projectIndividualEntity))
                         {
                             projectLong.MemberEntities.Add(projectIndividualEntity);
@@ -306,14 +306,14 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
             // A project without a member list has no members, as on the inbound path.
             var memberEntities = projectLong.MemberEntities ?? new List<Object.Entity>();
-            var individualEntities = memberEntities.Where(e => e.EntityType == EntityType.Individual).ToList();
+            var individualEntities = memberEntities.Where(e => e.EntityType == EntityType.Contact).ToList();
             var companyEntities = memberEntities.Where(e => e.EntityType == EntityType.Company).ToList();
 
             // A customer already on the job is kept only if it still links to a record that is
             // among the project's members; otherwise it is cleared and chosen again.
             if (!string.IsNullOrWhiteSpace(jobAgent.CustomerId))
             {
-                var projectCustomerId = _quickBooksContactHeaderPairRepositoryService.GetInfoFloId(jobAgent.CustomerId, AccountType.QuickBooks);
+                var projectCustomerId = _quickBooksContactHeaderPairRepositoryService.GetInfoFloId(jobAgent.CustomerId, AccountType.QuickBooksDesktop);
                 if (projectCustomerId == Guid.Empty)
                 {
                     jobAgent.CustomerId = null;
@@ -332,7 +332,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 // QuickBooks id wins.
                 foreach (var individualMember in individualEntities)
                 {
-                    customerId = _quickBooksContactHeaderPairRepositoryService.GetExternalId(individualMember.Id, AccountType.QuickBooks);
+                    customerId = _quickBooksContactHeaderPairRepositoryService.GetExternalId(individualMember.Id, AccountType.QuickBooksDesktop);
                     if (!string.IsNullOrWhiteSpace(customerId))
                     {
                         break;
@@ -343,7 +343,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 {
                     foreach (var companyMember in companyEntities)
                     {
-                        customerId = _quickBooksContactHeaderPairRepositoryService.GetExternalId(companyMember.Id, AccountType.QuickBooks);
+                        customerId = _quickBooksContactHeaderPairRepositoryService.GetExternalId(companyMember.Id, AccountType.QuickBooksDesktop);
                         if (!string.IsNullOrWhiteSpace(customerId))
                         {
                             break;

@@ -19,6 +19,6 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// <summary>
         /// Fixed to QBO, so this repository only deals with online pairs.
         /// </summary>
-        protected override AccountType QuickBooksAccountType => AccountType.QBO;
+        protected override AccountType QuickBooksAccountType => AccountType.QuickBooksOnline;
     }
 }

@@ -16,7 +16,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public override IList<QuickBooksInvoiceHeaderPair> LoadAllHeaderPairs()
         {
             // Filtering by account type keeps Desktop pairs out of an Online sync.
-            return LoadAllHeaderPairs(AccountType.Online).ToList();
+            return LoadAllHeaderPairs(AccountType.QuickBooksOnline).ToList();
         }
     }
 }

@@ -7,7 +7,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {
     /// <summary>
     /// Pair repository for Online accounts. It returns only the stored ID pairings tagged
-    /// AccountType.Online.
+    /// AccountType.QuickBooksOnline.
     /// </summary>
     public class QuickBooksOnlineInvoiceProductHeaderPairRepositoryService : QuickBooksEntityHeaderPairRepositoryService<QuickBooksInvoiceProductHeaderPair>, IQuickBooksInvoiceProductHeaderPairRepositoryService
     {
@@ -17,7 +17,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 
         public override IList<QuickBooksInvoiceProductHeaderPair> LoadAllHeaderPairs()
         {
-            return LoadAllHeaderPairs(AccountType.Online).ToList();
+            return LoadAllHeaderPairs(AccountType.QuickBooksOnline).ToList();
         }
     }
 }

@@ -120,12 +120,12 @@ namespace QuickBooksSync.Tests
 
         private InfoFloCustomer ServerCustomer(string customerId)
         {
-            return _qb.InfoFloCustomerService.Get(_qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(customerId, AccountType.QBO));
+            return _qb.InfoFloCustomerService.Get(_qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(customerId, AccountType.QuickBooksOnline));
         }
 
         private Customer BooksCustomer(Guid infoFloId)
         {
-            return _books.FindById(new Customer { Id = _qb.OnlineContactHeaderPairRepositoryService.GetExternalId(infoFloId, AccountType.QBO) });
+            return _books.FindById(new Customer { Id = _qb.OnlineContactHeaderPairRepositoryService.GetExternalId(infoFloId, AccountType.QuickBooksOnline) });
         }
 
         [Fact]
@@ -275,8 +275,8 @@ namespace QuickBooksSync.Tests
 
             _qb.OnlineContactHeaderPairRepositoryService.MergeContact(_ownerId, new[] { merged }, survivor.Id);
 
-            Assert.Equal(survivor.Id, _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QBO));
-            Assert.Null(_qb.OnlineContactHeaderPairRepositoryService.GetExternalId(merged, AccountType.QBO));
+            Assert.Equal(survivor.Id, _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QuickBooksOnline));
+            Assert.Null(_qb.OnlineContactHeaderPairRepositoryService.GetExternalId(merged, AccountType.QuickBooksOnline));
         }
 
         /// <summary>
@@ -325,7 +325,7 @@ namespace QuickBooksSync.Tests
 
             Assert.Equal("Lee", ServerCustomer(ann.Id).Contact.Contact.LastName);
             Assert.NotNull(ServerCustomer(bob.Id));
-            Assert.Null(_qb.OnlineContactHeaderPairRepositoryService.GetExternalId(cy.Id, AccountType.QBO));
+            Assert.Null(_qb.OnlineContactHeaderPairRepositoryService.GetExternalId(cy.Id, AccountType.QuickBooksOnline));
         }
 
         [Fact]

@@ -84,13 +84,13 @@ namespace QuickBooksSync.Tests
 
         private JObject AgentCustomer(Guid infoFloId)
         {
-            string id = _qb.DesktopContactHeaderPairRepositoryService.GetExternalId(infoFloId, AccountType.QBD);
+            string id = _qb.DesktopContactHeaderPairRepositoryService.GetExternalId(infoFloId, AccountType.QuickBooksDesktop);
             return _agent.Store.Records("Customer", list => list.Single(r => (string)r["Id"] == id));
         }
 
         private InfoFloCustomer ServerCustomer(string customerId)
         {
-            return _qb.InfoFloCustomerService.Get(_qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId(customerId, AccountType.QBD));
+            return _qb.InfoFloCustomerService.Get(_qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId(customerId, AccountType.QuickBooksDesktop));
         }
 
         [Fact]

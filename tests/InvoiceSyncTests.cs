@@ -221,7 +221,7 @@ namespace QuickBooksSync.Tests
             InvoiceBase server = ServerInvoice(invoice.Id);
             Assert.IsType<PELDEBEX.ServerCluster.Module.Invoice>(server);
             Assert.Equal(("1001", "Ann", new DateTime(2024, 5, 31)), (server.InvoiceNumber, server.FirstName, server.DueDate));
-            Assert.Equal(_qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QBO), server.ContactId);
+            Assert.Equal(_qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QuickBooksOnline), server.ContactId);
             Assert.Equal(new[] { ("Widget", 2m, 50m, "GST"), ("Setup", 1m, 100m, (string)null) }, Items(server));
             Assert.Equal((InvoiceDiscountType.Percentage, 10m), (server.Discount.Type, server.Discount.Value));
             Assert.Equal(("Net 30", 30, "USD"), (server.Term.Name, server.Term.DueDay, server.Currency.Code));
@@ -266,7 +266,7 @@ namespace QuickBooksSync.Tests
             Term net30 = _books.Add(new Term { Name = "Net 30" });
             PaymentMethod cash = _books.Add(new PaymentMethod { Name = "Cash" });
             SyncOnline();
-            var invoice = SaveServerInvoice("S-1", _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QBO));
+            var invoice = SaveServerInvoice("S-1", _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QuickBooksOnline));
 
             SyncOnline();
 
@@ -300,7 +300,7 @@ namespace QuickBooksSync.Tests
             SyncOnline();
             var bob = _qb.ContactService.Save(new PELDEBEX.ServerCluster.Client.ContactLong { Contact = new PELDEBEX.ServerCluster.Entity.Contact { FirstName = "Bob", LastName = "Stone", OwnerId = _ownerId } }, false);
             var unlinked = SaveServerInvoice("S-1", bob.Id);
-            var linked = SaveServerInvoice("S-2", _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QBO));
+            var linked = SaveServerInvoice("S-2", _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QuickBooksOnline));
 
             SyncOnline(linking: false);
 
@@ -331,7 +331,7 @@ namespace QuickBooksSync.Tests
             SyncDesktop();
 
             InvoiceBase server = ServerInvoice("I1");
-            Assert.Equal(("D-1", "Ann", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId("C1", AccountType.QBD)), (server.InvoiceNumber, server.FirstName, server.ContactId));
+            Assert.Equal(("D-1", "Ann", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId("C1", AccountType.QuickBooksDesktop)), (server.InvoiceNumber, server.FirstName, server.ContactId));
             Assert.Equal(new[] { ("Widget", 2m, 50m, "GST"), ("Setup", 1m, 100m, (string)null), ("Discount", 1m, -10m, null) }, Items(server));
             Assert.Equal(("Net 15", 15, new DateTime(2024, 5, 16)), (server.Term.Name, server.Term.DueDay, server.DueDate));
             Assert.Equal((50m, "Cash"), (server.Payments.Single().Amount, server.Payments.Single().PaymentMethod.Name));
@@ -349,7 +349,7 @@ namespace QuickBooksSync.Tests
         {
             StartDesktop();
             SyncDesktop();
-            var invoice = SaveServerInvoice("S-1", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId("C1", AccountType.QBD),
+            var invoice = SaveServerInvoice("S-1", _qb.DesktopContactHeaderPairRepositoryService.GetInfoFloId("C1", AccountType.QuickBooksDesktop),
                 Item("Widget", 2, 50, _gst), Item("Setup", 1, 100), Item("Discount", 1, -10, _gst));
 
             SyncDesktop();

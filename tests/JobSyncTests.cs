@@ -45,7 +45,7 @@ namespace QuickBooksSync.Tests
             _contactId = _qb.ContactService.Save(new ContactLong { Contact = new PELDEBEX.ServerCluster.Entity.Contact { FirstName = "Ann", LastName = "Lee", OwnerId = _ownerId } }, false).Id;
             _qb.DesktopContactHeaderPairRepositoryService.Save(new QuickBooksContactHeaderPair
             {
-                InfoFloId = _contactId, ExternalId = "C1", AccountType = AccountType.QBD, HeaderPairState = HeaderPairState.Synced
+                InfoFloId = _contactId, ExternalId = "C1", AccountType = AccountType.QuickBooksDesktop, HeaderPairState = HeaderPairState.Synced
             });
             // The job number and a region custom field are mapped to the project's ticket id and its region field.
             new ObjectDao<ProjectMeta>().Save(new ProjectMeta { Name = "region", Description = "Region" });
@@ -92,11 +92,11 @@ namespace QuickBooksSync.Tests
 
         private JObject Job(Guid projectId)
         {
-            string id = _qb.DesktopJobHeaderPairRepositoryService.GetExternalId(projectId, AccountType.QBD);
+            string id = _qb.DesktopJobHeaderPairRepositoryService.GetExternalId(projectId, AccountType.QuickBooksDesktop);
             return _agent.Store.Records("Job", list => list.Single(r => (string)r["Id"] == id));
         }
 
-        private ProjectLong Project(string jobId) => _qb.ProjectService.Get(_qb.DesktopJobHeaderPairRepositoryService.GetInfoFloId(jobId, AccountType.QBD));
+        private ProjectLong Project(string jobId) => _qb.ProjectService.Get(_qb.DesktopJobHeaderPairRepositoryService.GetInfoFloId(jobId, AccountType.QuickBooksDesktop));
 
         private ProjectLong SaveProject(string name, params Guid[] contactIds)
         {
@@ -167,7 +167,7 @@ namespace QuickBooksSync.Tests
 
             Sync();
 
-            Assert.Null(_qb.DesktopJobHeaderPairRepositoryService.GetExternalId(refused.Id, AccountType.QBD));
+            Assert.Null(_qb.DesktopJobHeaderPairRepositoryService.GetExternalId(refused.Id, AccountType.QuickBooksDesktop));
             Assert.Contains(Progress(), p => p.Message.StartsWith("Project AddFromInfoFlo failed: cannot find any individual/company in row Shed"));
             Assert.Contains(Progress(), p => p.Message.StartsWith("Project AddFromInfoFlo failed: cannot find any individual/company in row Bare"));
             Assert.Equal("Porch", (string)Job(posted.Id)["JobName"]);

@@ -179,7 +179,7 @@ namespace QuickBooksSync.Tests
             IList<AsyncRequestProgress> entries = progress.GetProgressList(0).Item2;
             Assert.Equal(StepNames.Take(3), Steps(entries));
             Assert.DoesNotContain(entries, p => p.Status == AsyncRequestStatus.Failed || p.Message.Contains("failed"));
-            Guid contactId = _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QBO);
+            Guid contactId = _qb.OnlineContactHeaderPairRepositoryService.GetInfoFloId(ann.Id, AccountType.QuickBooksOnline);
             Assert.Equal("Lee", _qb.ContactService.Get(contactId).Contact.LastName);
             Assert.Contains(new ObjectDao<InvoiceProduct>().GetQuery(), p => p.Name == "Widget");
             InvoiceBase server = _qb.InvoiceBaseService.Get(new ObjectDao<QuickBooksInvoiceHeaderPair>().GetQuery().Single(p => p.ExternalId == invoice.Id).InfoFloId);
@@ -205,9 +205,9 @@ namespace QuickBooksSync.Tests
             Assert.Equal(new[] { "Sync Contacts", "Sync Projects" }, Steps(entries));
             Assert.DoesNotContain(entries, p => p.Status == AsyncRequestStatus.Failed || p.Message.Contains("failed"));
             // The customer step has added Bob to QuickBooks, so the project step finds him as the job's customer.
-            string jobId = _qb.DesktopJobHeaderPairRepositoryService.GetExternalId(roof, AccountType.QBD);
+            string jobId = _qb.DesktopJobHeaderPairRepositoryService.GetExternalId(roof, AccountType.QuickBooksDesktop);
             JObject job = _agent.Store.Records("Job", list => list.Single(r => (string)r["Id"] == jobId));
-            Assert.Equal(("Roof", _qb.DesktopContactHeaderPairRepositoryService.GetExternalId(bob, AccountType.QBD)), ((string)job["JobName"], (string)job["CustomerId"]));
+            Assert.Equal(("Roof", _qb.DesktopContactHeaderPairRepositoryService.GetExternalId(bob, AccountType.QuickBooksDesktop)), ((string)job["JobName"], (string)job["CustomerId"]));
         }
 
         [Fact]

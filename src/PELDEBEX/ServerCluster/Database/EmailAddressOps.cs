@@ -21,7 +21,7 @@ namespace PELDEBEX.ServerCluster.Database
         {
             var contacts = new EntityStore<ContactLong>(new ObjectDao<ContactLong>(), c => c.Contact).All
                 .Where(c => c.Contact.OwnerId == userId && HasAddress(c.EmailAddresses, emailAddress))
-                .Select(c => new Object.Entity(EntityType.CustomerContact, c.Id));
+                .Select(c => new Object.Entity(EntityType.Contact, c.Id));
             var companies = new EntityStore<CompanyLong>(new ObjectDao<CompanyLong>(), c => c.Company).All
                 .Where(c => c.Company.OwnerId == userId && HasAddress(c.EmailAddresses, emailAddress))
                 .Select(c => new Object.Entity(EntityType.Company, c.Id));

@@ -1,8 +1,7 @@
 namespace PELDEBEX.ServerCluster.Object
 {
     /// <summary>
-    /// Kinds of record an <see cref="Entity"/> refers to. Contact, CustomerContact and Individual are
-    /// the spellings of one kind.
+    /// Kinds of record an <see cref="Entity"/> refers to.
     /// </summary>
     public enum EntityType
     {
@@ -10,8 +9,6 @@ namespace PELDEBEX.ServerCluster.Object
         Category,
         Company,
         Project,
-        Contact,
-        CustomerContact = Contact,
-        Individual = Contact
+        Contact
     }
 }
