@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using PELDEBEX.ServerCluster.Sync.QuickBooks.DTO;
 using PELDEBEX.Utils;
 using PELDEBEX.Utils.Common;
 using PELDEBEX.Utils.Web;

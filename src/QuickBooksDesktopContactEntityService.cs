@@ -13,7 +13,6 @@ using PELDEBEX.ServerCluster.Server.Config;
 using PELDEBEX.ServerCluster.Sync.QuickBooks.Auth;
 using PELDEBEX.Utils.Common;
 using PELDEBEX.Utils.Web;
-using PELDEBEX.Utils.Web.Auth;
 
 namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Intuit.Ipp.Core;
 using Intuit.Ipp.Data;
 using Newtonsoft.Json.Linq;
-using PELDEBEX.ServerCluster.Sync.QuickBooks.Interface;
 using PELDEBEX.Utils.Web;
 
 namespace PELDEBEX.ServerCluster.Sync.QuickBooks

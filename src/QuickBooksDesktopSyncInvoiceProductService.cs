@@ -1,5 +1,3 @@
-using PELDEBEX.ServerCluster.Sync.QuickBooks.Interface;
-
 namespace PELDEBEX.ServerCluster.Sync.QuickBooks
 {
     /// <summary>

@@ -1,5 +1,0 @@
-// HttpClientFactory.cs imports this namespace but uses no type of it; the declaration only makes
-// the namespace exist.
-namespace PELDEBEX.ServerCluster.Sync.QuickBooks.DTO
-{
-}

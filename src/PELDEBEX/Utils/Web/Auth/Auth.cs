@@ -1,5 +1,0 @@
-// QuickBooksDesktopContactEntityService.cs imports this namespace but uses no type of it; the
-// declaration only makes the namespace exist.
-namespace PELDEBEX.Utils.Web.Auth
-{
-}
