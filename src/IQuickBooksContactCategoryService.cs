@@ -11,7 +11,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
     {
         void InitService(Guid userId, IList<Guid> categoryIds, Guid defaultCategoryId);
 
-        ISet<Guid> GetReletedCategoryIds();
+        ISet<Guid> GetRelatedCategoryIds();
 
         Guid GetDefaultCategoryId();
     }

@@ -31,7 +31,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         /// Returns a new set on each call, so callers may change it without touching the stored
         /// categories.
         /// </summary>
-        public ISet<Guid> GetReletedCategoryIds()
+        public ISet<Guid> GetRelatedCategoryIds()
         {
             return new HashSet<Guid>(_relatedCategories.Select(r=>r.Id));
         }

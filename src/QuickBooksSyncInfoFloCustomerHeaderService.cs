@@ -97,7 +97,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
         public IDictionary<Guid, InfoFloCustomerSyncHeader> LoadAllHeaders(DateTime lastSyncedDateTime)
         {
             var userId = _syncConfig.UserId;
-            var categoryIds = _quickBooksContactCategoryService.GetReletedCategoryIds();
+            var categoryIds = _quickBooksContactCategoryService.GetRelatedCategoryIds();
             var infofloContactHeaders = _infoFloCustomerSyncHeaderService.LoadAll(userId, lastSyncedDateTime,
                 categoryIds);
             // When QuickBooks companies sync into address book contacts, company headers are

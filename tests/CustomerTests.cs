@@ -102,7 +102,7 @@ namespace QuickBooksSync.Tests
 
             IQuickBooksContactCategoryService categories = _composition.QuickBooksContactCategoryService;
             categories.InitService(_userId, new List<Guid> { chosen.Id }, Guid.Empty);
-            IDictionary<Guid, InfoFloCustomerSyncHeader> headers = _composition.InfoFloCustomerSyncHeaderService.LoadAll(_userId, since, categories.GetReletedCategoryIds());
+            IDictionary<Guid, InfoFloCustomerSyncHeader> headers = _composition.InfoFloCustomerSyncHeaderService.LoadAll(_userId, since, categories.GetRelatedCategoryIds());
 
             Assert.Equal(new[] { kept.Id, removed.Id, company.Id }.OrderBy(i => i), headers.Keys.OrderBy(i => i));
             Assert.Equal(CustomerType.Contact, headers[kept.Id].CustomerType);
