@@ -184,7 +184,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 }     
             }
 
-            return headers.Values.ToList(); ;
+            return headers.Values.ToList();
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace PELDEBEX.ServerCluster.Sync.QuickBooks
                 throw;
             }
 
-            return headers.Values.ToList(); ;
+            return headers.Values.ToList();
         }
 
         public IList<Term> LoadAllInvoiceTerm()
